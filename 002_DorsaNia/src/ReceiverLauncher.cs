@@ -1,0 +1,77 @@
+using System;
+using System.Linq;
+using DorsaNia.API;
+
+namespace DorsaNia
+{
+    /// <summary>
+    /// Runs one receiver on the event node last registered with it. Unlocking the node after a
+    /// successful Run lets its queue move on.
+    /// </summary>
+    internal class ReceiverLauncher
+    {
+        LockedQueueNode<ReceiverEvent> node;
+        ReceiverPoolEntry receiver;
+        ILogger logger;
+        private object forlock=new object();
+
+        public ReceiverLauncher(ReceiverPoolEntry rcv,ILogger logger)
+        {
+            receiver = rcv;
+            this.logger = logger;
+            node = null;
+        }
+
+        /// <summary>
+        /// The node is replaced, not queued, so only the latest registration is run.
+        /// </summary>
+        public void RegisterNewEvent(LockedQueueNode<ReceiverEvent> n)
+        {
+            lock (forlock)
+            {
+                node = n;
+            }
+        }
+
+        /// <summary>
+        /// Called from a group in MonoThread mode
+        /// </summary>
+        public void RunMonoThreading()
+        {
+            if (receiver.Instance != null)
+            {
+                try
+                {
+                    // On an exception the node stays locked and the error is only logged. A null
+                    // receiver Instance also leaves the node locked.
+                    receiver.Instance.Run(node.Element.GeneratorEvent, node.Element.EventContext);
+                    node.Locked = false;
+                }
+                catch (Exception ex)
+                {
+                    logger.Write(LoggerLevel.Error, "Error on Run method for receiver " + receiver.Name, ex);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Called from a group in Non Synchronous Threadpool mode.(launched by specialised thread)
+        /// Called from a group in synchronous  Threadpool mode
+        /// </summary>
+        public void RunPoolThreading(object stateInfo)
+        {
+            if (receiver.Instance != null)
+            {
+                try
+                {
+                    receiver.Instance.Run(node.Element.GeneratorEvent, node.Element.EventContext);
+                    node.Locked = false;
+                }
+                catch (Exception ex)
+                {
+                    logger.Write(LoggerLevel.Error, "Error on Run method for receiver " + receiver.Name, ex);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+
+using DorsaNia.API;
+using System.Messaging;
+
+namespace DorsaNia.Components
+{
+    /// <summary>
+    /// Receiver that removes a queue message when it starts handling that message, if the event
+    /// asks for deletion on start.
+    /// </summary>
+    internal class MSMQReceiver : BaseReceiver
+    {
+        public override void Initialize(DorsaNia.API.ReceiverContext ctx)
+        {
+            base.Initialize(ctx);
+            this.context.Logger.Write(LoggerLevel.INFORM, "MSMQReceiver " + context.Name + " initialized");
+        }
+
+        public override void Run(DorsaNia.API.GeneratorEvent generatorEvent, DorsaNia.API.EventContext eventContext)
+        {
+            MSMQEvent evt = generatorEvent as MSMQEvent;
+            if (evt != null)
+            {
+                if (evt.Action == MSMQAction.MSMQActionDeleteOnStart)
+                {
+                    MessageQueue queue;
+                    queue = new MessageQueue(evt.QueueName, QueueAccessMode.Receive);
+                    // Throws if the message is no longer in the queue.
+                    queue.ReceiveById(evt.MessageId);
+                    queue.Close();
+                    queue.Dispose();
+                }
+            }
+        }
+
+		public override void Terminate()
+		{
+			base.Terminate();
+			this.context.Logger.Write(LoggerLevel.INFORM, "MSMQReceiver " + context.Name + " terminated");
+		}
+	}
+}
