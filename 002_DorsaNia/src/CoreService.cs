@@ -5,7 +5,6 @@ using System.ServiceProcess;
 using System.Configuration;
 using System.Threading;
 using System.ServiceModel;
-using DorsaNia.Communication;
 using DorsaNia.API;
 
 namespace DorsaNia
@@ -201,7 +200,7 @@ namespace DorsaNia
                 // was already signaled.
                 while (!b)
                 {
-                    loggerAggregate.Write(LoggerLevel.Debug1, "CoreService : Dispatch events");
+                    loggerAggregate.Write(LoggerLevel.Debug, "CoreService : Dispatch events");
                     dispatcher.Dispatch();
                     dispatcher.LaunchReceivers();
                     dispatcher.EmptyGarbage();
@@ -213,7 +212,7 @@ namespace DorsaNia
                         // DispatcherFrequency period.
                         if (stopServiceFlag.WaitOne(serviceContext.DispatcherFrequency))
                         {
-                            loggerAggregate.Write(LoggerLevel.Debug1, "CoreService : Signaled to stop");
+                            loggerAggregate.Write(LoggerLevel.Debug, "CoreService : Signaled to stop");
                             b = true;
                         }
                     }
@@ -322,7 +321,7 @@ namespace DorsaNia
                     catch {  }
                 }
                 else
-                    loggerAggregate.Write(LoggerLevel.Debug1, "CoreService : Generator has stop : " + genera.Value.Thread.Name);
+                    loggerAggregate.Write(LoggerLevel.Debug, "CoreService : Generator has stop : " + genera.Value.Thread.Name);
 
                 //dispose
                 IDisposable id = genera.Value.Generator as IDisposable;

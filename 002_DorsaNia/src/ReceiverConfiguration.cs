@@ -23,9 +23,9 @@ namespace DorsaNia
         }
 
         /// <summary>
-        /// When the attribute is omitted, receivers default to ReceiverThreading.Thread.
+        /// When the attribute is omitted, receivers default to ReceiverThreading.MonoThread.
         /// </summary>
-        [ConfigurationProperty("threading", IsRequired = false, DefaultValue = ReceiverThreading.Thread)]
+        [ConfigurationProperty("threading", IsRequired = false, DefaultValue = ReceiverThreading.MonoThread)]
         public ReceiverThreading ReceiverThreading
         {
             get { return (ReceiverThreading)this["threading"]; }

@@ -30,9 +30,9 @@ namespace DorsaNia.API
 
     public enum ReceiverSynchronization
     {
-        None = 0,
-        Sequential = 1,
-        ConditionalSequence = 2
+        Independant = 0,
+        ReceiversLine = 1,
+        GeneratorLine = 2
     }
 
     public enum ReceiverThreading

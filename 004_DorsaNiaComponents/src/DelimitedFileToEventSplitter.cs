@@ -110,7 +110,7 @@ namespace DorsaNia.Components {
             value = this.context.Initialization.GetAttribute("escape");
             if (value != null) escape = value;
 
-            this.context.Logger.Write(LoggerLevel.Inf, "DelimitedFileToEventSplitter : headerLines=" + this.headerLines.ToString() +
+            this.context.Logger.Write(LoggerLevel.Information, "DelimitedFileToEventSplitter : headerLines=" + this.headerLines.ToString() +
                 " headerLineWithColumnsName=" + this.headerLineWithColumnsName.ToString() +
                 " footerLines=" + this.footerLines.ToString() +
                 " ignoreEmptyLine=" + this.ignoreEmptyLine.ToString() +

@@ -47,7 +47,7 @@ namespace DorsaNia.Components
             if (this.lambda <= 0)
                 this.lambda = 0.1;
 
-            this.logger.Write(LoggerLevel.INFORM, "ExponentialCalculator : globalPeriod=" + this.globalPeriod.ToString() + "s numberOfInterval=" + this.numberOfInterval.ToString() + " numberOfPulse=" + this.numberOfPulse.ToString() + " numberOfPulse=" + this.numberOfPulse.ToString() + " lambda=" + this.lambda.ToString());
+            this.logger.Write(LoggerLevel.Information, "ExponentialCalculator : globalPeriod=" + this.globalPeriod.ToString() + "s numberOfInterval=" + this.numberOfInterval.ToString() + " numberOfPulse=" + this.numberOfPulse.ToString() + " numberOfPulse=" + this.numberOfPulse.ToString() + " lambda=" + this.lambda.ToString());
             this.arrayDelay = new List<int>();
             List<double> arrayOfValue = new List<double>(this.numberOfInterval);
             Int32 i;
@@ -85,13 +85,13 @@ namespace DorsaNia.Components
                 {
                     if (mod != 0)
                     {
-                        this.logger.Write(LoggerLevel.INFORM, "ExponentialCalculator : interval between pulse is " + mod.ToString() + "ms and produce 1 pulse in " + mod.ToString() + "ms");
+                        this.logger.Write(LoggerLevel.Information, "ExponentialCalculator : interval between pulse is " + mod.ToString() + "ms and produce 1 pulse in " + mod.ToString() + "ms");
                         this.arrayDelay.Add(mod);
                     }
                     mod = 0;
                     interval = defaultInterval / value;
                     
-                    this.logger.Write(LoggerLevel.INFORM, "ExponentialCalculator : interval between pulse is " + interval.ToString() + "ms and produce " + value.ToString() + " pulse in " + defaultInterval.ToString() + "ms");
+                    this.logger.Write(LoggerLevel.Information, "ExponentialCalculator : interval between pulse is " + interval.ToString() + "ms and produce " + value.ToString() + " pulse in " + defaultInterval.ToString() + "ms");
                     
                     for (Int32 j = 0; j < (value -1); j++)
                     {
@@ -104,7 +104,7 @@ namespace DorsaNia.Components
             }
             if (mod != 0)
             {
-                this.logger.Write(LoggerLevel.INFORM, "ExponentialCalculator : interval between pulse is " + mod.ToString() + "ms and produce 1 pulse in " + mod.ToString() + "ms");
+                this.logger.Write(LoggerLevel.Information, "ExponentialCalculator : interval between pulse is " + mod.ToString() + "ms and produce 1 pulse in " + mod.ToString() + "ms");
                 this.arrayDelay.Add(mod);
             }
         }

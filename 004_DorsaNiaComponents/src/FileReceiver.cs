@@ -36,7 +36,7 @@ internal class FileReceiver : BaseReceiver
 		val = context.Initialization.GetAttribute("forceOpenCloseOnEvent");
 		if(!bool.TryParse(val, out forceOpenCloseOnEvent))
 			forceOpenCloseOnEvent=false;
-		context.Logger.Write(LoggerLevel.Info, "FileReceiver " + context.Name + " initialized");
+		context.Logger.Write(LoggerLevel.Information, "FileReceiver " + context.Name + " initialized");
 	}
 	public override void Run(GeneratorEvent eventGenerator, EventContext eventContext)
 	{
@@ -143,7 +143,7 @@ internal class FileReceiver : BaseReceiver
 				file = null;
 			}
 		}
-		context.Logger.Write(LoggerLevel.Info, "FileReceiver " + context.Name + " terminated");
+		context.Logger.Write(LoggerLevel.Information, "FileReceiver " + context.Name + " terminated");
 	}
 	#endregion
 

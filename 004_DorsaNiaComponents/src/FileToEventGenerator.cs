@@ -60,7 +60,7 @@ namespace DorsaNia.Components {
         }
 
         public override void Run() {
-            this.context.Logger.Write(LoggerLevel.Inf, "FileToEventGenerator " + this.context.Name + " started");
+            this.context.Logger.Write(LoggerLevel.Information, "FileToEventGenerator " + this.context.Name + " started");
 
             // Files are picked up only between here and the stop request.
             this.fsw.EnableRaisingEvents = true;
@@ -71,18 +71,18 @@ namespace DorsaNia.Components {
                 this.WaitStop(-1);
             }
             catch (Exception e) {
-                this.context.Logger.Write(LoggerLevel.Err, "FileToEventGenerator " + this.context.Name + " error while waiting", e);
+                this.context.Logger.Write(LoggerLevel.Error, "FileToEventGenerator " + this.context.Name + " error while waiting", e);
             }
 
             this.fsw.EnableRaisingEvents = false;
 
             this.fsw.Dispose();
 
-            this.context.Logger.Write(LoggerLevel.Inf, "FileToEventGenerator " + this.context.Name + " stopped");
+            this.context.Logger.Write(LoggerLevel.Information, "FileToEventGenerator " + this.context.Name + " stopped");
         }
 
         protected void fsw_Error(object sender, ErrorEventArgs e) {
-            this.context.Logger.Write(LoggerLevel.Err, "FileToEventGenerator " + this.context.Name + " on service " + this.context.ServiceName + " generate an error", e.GetException());
+            this.context.Logger.Write(LoggerLevel.Error, "FileToEventGenerator " + this.context.Name + " on service " + this.context.ServiceName + " generate an error", e.GetException());
         }
       
         /// <summary>
@@ -91,7 +91,7 @@ namespace DorsaNia.Components {
         /// </summary>
         protected void fsw_Created(object sender, FileSystemEventArgs e) {
             try {
-                this.context.Logger.Write(LoggerLevel.Inf, "FileToEventGenerator " + this.context.Name + " new file detected " + e.FullPath);
+                this.context.Logger.Write(LoggerLevel.Information, "FileToEventGenerator " + this.context.Name + " new file detected " + e.FullPath);
                 if (this.splitter.CanReadFile) this.splitter.SetFile(e.FullPath);
                 else this.splitter.SetFile(e.FullPath, File.ReadAllText(e.FullPath));
 
@@ -105,9 +105,9 @@ namespace DorsaNia.Components {
                     count++;
                 }
 
-                this.context.Logger.Write(LoggerLevel.Inf, "FileToEventGenerator " + this.context.Name + " has launch " + count.ToString() + " events");
+                this.context.Logger.Write(LoggerLevel.Information, "FileToEventGenerator " + this.context.Name + " has launch " + count.ToString() + " events");
             } catch (Exception ex) {
-                this.context.Logger.Write(LoggerLevel.Err, "FileToEventGenerator " + this.context.Name + " error with file " + e.FullPath, ex);
+                this.context.Logger.Write(LoggerLevel.Error, "FileToEventGenerator " + this.context.Name + " error with file " + e.FullPath, ex);
             }
         }
 

@@ -304,7 +304,7 @@ namespace DorsaNia.Components
                     // Lines that match no structure are logged and skipped; they do not end the
                     // event.
                     if (!goodRecordStructure)
-                        this.context.Logger.Write(LoggerLevel.ERROR, "Unable to analyse line in file " + this.fileName + " : " + line);
+                        this.context.Logger.Write(LoggerLevel.Error, "Unable to analyse line in file " + this.fileName + " : " + line);
                 } while (this.MoveNext());
 
                 // Null happens only when no line in the remaining range matched any structure.

@@ -89,7 +89,7 @@ namespace DorsaNia.Components
 	/// <summary>
 	/// Represents the DateTime day of week.
 	/// </summary>
-	internal enum RecurrenceWeekDay
+	public enum RecurrenceWeekDay
 	{
 		SU = 0,
 		MO = 1,

@@ -163,7 +163,7 @@ namespace DorsaNia.Components
             {
                 // Only a service stop undoes the receive; every other end code leaves the
                 // transaction pending, and it is committed once the event is finalized.
-                if (transaction != null && code == EndCode.ServiceStopping)
+                if (transaction != null && code == EndCode.StopService)
                 {
                     if (transaction.Status == MessageQueueTransactionStatus.Pending)
                     {

@@ -14,7 +14,7 @@ namespace DorsaNia.Components
         public override void Initialize(DorsaNia.API.ReceiverContext ctx)
         {
             base.Initialize(ctx);
-            this.context.Logger.Write(LoggerLevel.INFORM, "MSMQReceiver " + context.Name + " initialized");
+            this.context.Logger.Write(LoggerLevel.Information, "MSMQReceiver " + context.Name + " initialized");
         }
 
         public override void Run(DorsaNia.API.GeneratorEvent generatorEvent, DorsaNia.API.EventContext eventContext)
@@ -22,7 +22,7 @@ namespace DorsaNia.Components
             MSMQEvent evt = generatorEvent as MSMQEvent;
             if (evt != null)
             {
-                if (evt.Action == MSMQAction.MSMQActionDeleteOnStart)
+                if (evt.Action == MSMQGeneratorAction.Peek)
                 {
                     MessageQueue queue;
                     queue = new MessageQueue(evt.QueueName, QueueAccessMode.Receive);
@@ -37,7 +37,7 @@ namespace DorsaNia.Components
 		public override void Terminate()
 		{
 			base.Terminate();
-			this.context.Logger.Write(LoggerLevel.INFORM, "MSMQReceiver " + context.Name + " terminated");
+			this.context.Logger.Write(LoggerLevel.Information, "MSMQReceiver " + context.Name + " terminated");
 		}
 	}
 }

@@ -52,14 +52,14 @@ namespace DorsaNia.Components
             EventWaitHandleAccessRule evtAccessRule = new EventWaitHandleAccessRule(sid, EventWaitHandleRights.Modify, AccessControlType.Allow);
             evtWHSecurity.AddAccessRule(evtAccessRule);
             manualEvent.SetAccessControl(evtWHSecurity);
-            this.context.Logger.Write(LoggerLevel.INFORM, "ManualGenerator " + context.Name + " initialized");
+            this.context.Logger.Write(LoggerLevel.Information, "ManualGenerator " + context.Name + " initialized");
         }
 
         public override void Run()
         {
             ManualEvent evt;
             WaitHandle[] waitForEvent = new WaitHandle[2];
-            this.context.Logger.Write(LoggerLevel.INFORM, "ManualGenerator " + context.Name + " started");
+            this.context.Logger.Write(LoggerLevel.Information, "ManualGenerator " + context.Name + " started");
             Int32 index = -1;
             // stopFlag is first so that, when both handles are signalled, WaitAny returns 0 and
             // the stop wins.
@@ -73,24 +73,24 @@ namespace DorsaNia.Components
                 }
                 catch(Exception e)
                 {
-                    context.Logger.Write(LoggerLevel.ERROR, "ManualGenerator " + context.Name + " error while waiting", e);
+                    context.Logger.Write(LoggerLevel.Error, "ManualGenerator " + context.Name + " error while waiting", e);
                 }
                 // After a failed wait, index keeps its previous value.
                 if (index == 1)
                 {
-                    this.context.Logger.Write(LoggerLevel.INFORM, "ManualGenerator " + context.Name + " launch an event");
+                    this.context.Logger.Write(LoggerLevel.Information, "ManualGenerator " + context.Name + " launch an event");
                     evt = (ManualEvent)context.GetNewGeneratorEvent(typeof(ManualEvent), new Object[] { this.identifier, this.data});
                     OnNewEvent(evt);
                 }
             }
             manualEvent.Close();
-            this.context.Logger.Write(LoggerLevel.INFORM, "ManualGenerator " + context.Name + " stopped");
+            this.context.Logger.Write(LoggerLevel.Information, "ManualGenerator " + context.Name + " stopped");
         }
 
 		public override void Stop()
 		{
 			base.Stop();
-            this.context.Logger.Write(LoggerLevel.INFORM, "ManualGenerator " + context.Name + " stop registered");
+            this.context.Logger.Write(LoggerLevel.Information, "ManualGenerator " + context.Name + " stop registered");
 		}
 	}
 }

@@ -29,62 +29,62 @@ namespace DorsaNia.Components
             // Raising maxDelay keeps Random.Next from throwing when max is lower than min.
             if (this.maxDelay < this.minDelay)
                 this.maxDelay = this.minDelay;
-            this.context.Logger.Write(LoggerLevel.INFORM, "PlugReceiver " + context.Name + " initialized minDelay=" + this.minDelay.ToString() + " maxDelay=" + this.maxDelay.ToString());
+            this.context.Logger.Write(LoggerLevel.Information, "PlugReceiver " + context.Name + " initialized minDelay=" + this.minDelay.ToString() + " maxDelay=" + this.maxDelay.ToString());
         }
 
         public override void Run(DorsaNia.API.GeneratorEvent generatorEvent, DorsaNia.API.EventContext eventContext)
         {
-            this.context.Logger.Write(LoggerLevel.INFORM, "PlugReceiver " + context.Name + " start an event : " + generatorEvent.ToString());
+            this.context.Logger.Write(LoggerLevel.Information, "PlugReceiver " + context.Name + " start an event : " + generatorEvent.ToString());
             // Exact type checks are used, so subclasses of these events fall through to the
             // "unknown" branch.
             if (generatorEvent.GetType() == typeof(TimerEvent))
             {
-                this.context.Logger.Write(LoggerLevel.INFORM, "PlugReceiver " + context.Name + " TimerEvent Delay = " + ((TimerEvent)generatorEvent).Delay.ToString());
+                this.context.Logger.Write(LoggerLevel.Information, "PlugReceiver " + context.Name + " TimerEvent Delay = " + ((TimerEvent)generatorEvent).Delay.ToString());
             } 
             else if (generatorEvent.GetType() == typeof(FileWatcherEvent))
             {
-                this.context.Logger.Write(LoggerLevel.INFORM, "PlugReceiver " + context.Name + " FileWatcherEvent Name = " + ((FileWatcherEvent)generatorEvent).Name);
+                this.context.Logger.Write(LoggerLevel.Information, "PlugReceiver " + context.Name + " FileWatcherEvent Name = " + ((FileWatcherEvent)generatorEvent).Name);
             }
             else if (generatorEvent.GetType() == typeof(PulseEvent))
             {
-                this.context.Logger.Write(LoggerLevel.INFORM, "PlugReceiver " + context.Name + " PulseEvent CalculatorType = " + ((PulseEvent)generatorEvent).CalculatorType);
+                this.context.Logger.Write(LoggerLevel.Information, "PlugReceiver " + context.Name + " PulseEvent CalculatorType = " + ((PulseEvent)generatorEvent).CalculatorType);
             }
             else if (generatorEvent.GetType() == typeof(ManualEvent))
             {
-                this.context.Logger.Write(LoggerLevel.INFORM, "PlugReceiver " + context.Name + " ManualEvent Identifier = " + ((ManualEvent)generatorEvent).Identifier);
+                this.context.Logger.Write(LoggerLevel.Information, "PlugReceiver " + context.Name + " ManualEvent Identifier = " + ((ManualEvent)generatorEvent).Identifier);
             }
             else if (generatorEvent.GetType() == typeof(MSMQEvent))
             {
-                this.context.Logger.Write(LoggerLevel.INFORM, "PlugReceiver " + context.Name + " MSMQEvent MessageId = " + ((MSMQEvent)generatorEvent).MessageId);
+                this.context.Logger.Write(LoggerLevel.Information, "PlugReceiver " + context.Name + " MSMQEvent MessageId = " + ((MSMQEvent)generatorEvent).MessageId);
             }
             else if (generatorEvent.GetType() == typeof(RecurrenceEvent))
             {
-                this.context.Logger.Write(LoggerLevel.INFORM, "PlugReceiver " + context.Name + " RecurrenceEvent Rule = " + ((RecurrenceEvent)generatorEvent).Rule);
+                this.context.Logger.Write(LoggerLevel.Information, "PlugReceiver " + context.Name + " RecurrenceEvent Rule = " + ((RecurrenceEvent)generatorEvent).Rule);
             }
             else if (generatorEvent.GetType() == typeof(XMLEvent))
             {
-                this.context.Logger.Write(LoggerLevel.INFORM, "PlugReceiver " + context.Name + " XMLEvent Node = " + ((XMLEvent)generatorEvent).Node.OuterXml);
+                this.context.Logger.Write(LoggerLevel.Information, "PlugReceiver " + context.Name + " XMLEvent Node = " + ((XMLEvent)generatorEvent).Node.OuterXml);
             }
             else if (generatorEvent.GetType() == typeof(RecordEvent))
             {
-                this.context.Logger.Write(LoggerLevel.INFORM, "PlugReceiver " + context.Name + " DelimitedEvent Record number = " + ((RecordEvent)generatorEvent).Records.Count.ToString());
+                this.context.Logger.Write(LoggerLevel.Information, "PlugReceiver " + context.Name + " DelimitedEvent Record number = " + ((RecordEvent)generatorEvent).Records.Count.ToString());
             }
             else
             {
-                this.context.Logger.Write(LoggerLevel.INFORM, "PlugReceiver " + context.Name + " type of event unknown : " + generatorEvent.GetType().AssemblyQualifiedName);
+                this.context.Logger.Write(LoggerLevel.Information, "PlugReceiver " + context.Name + " type of event unknown : " + generatorEvent.GetType().AssemblyQualifiedName);
             }
             // The upper bound of Random.Next is exclusive: with min 2 and max 5 the delay is 2, 3
             // or 4 seconds. When min equals max the delay is always min.
             Int32 delay = rand.Next(this.minDelay, this.maxDelay);
-            this.context.Logger.Write(LoggerLevel.DEBUG, "PlugReceiver " + context.Name + " waiting " + delay.ToString() + "s");
+            this.context.Logger.Write(LoggerLevel.Debug, "PlugReceiver " + context.Name + " waiting " + delay.ToString() + "s");
             Thread.Sleep(1000 * delay);
-            this.context.Logger.Write(LoggerLevel.INFORM, "PlugReceiver " + context.Name + " stop an event : " + generatorEvent.ToString());
+            this.context.Logger.Write(LoggerLevel.Information, "PlugReceiver " + context.Name + " stop an event : " + generatorEvent.ToString());
         }
 
 		public override void Terminate()
 		{
 			base.Terminate();
-			this.context.Logger.Write(LoggerLevel.INFORM, "PlugReceiver " + context.Name + " terminated");
+			this.context.Logger.Write(LoggerLevel.Information, "PlugReceiver " + context.Name + " terminated");
 		}
 	}
 }

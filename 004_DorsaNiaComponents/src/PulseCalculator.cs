@@ -39,11 +39,11 @@ namespace DorsaNia.Components {
             if (this.pulsePeriod < 0) this.pulsePeriod = 0;
             if (this.quietPeriod < 0) this.quietPeriod = 0;
 
-            this.logger.Write(LoggerLevel.Inf, "PulseCalculator : numberOfPulse=" + this.numberOfPulse.ToString() + " pulsePeriod=" + this.pulsePeriod.ToString() + "ms quietPeriod=" + this.quietPeriod.ToString() + "ms");
+            this.logger.Write(LoggerLevel.Information, "PulseCalculator : numberOfPulse=" + this.numberOfPulse.ToString() + " pulsePeriod=" + this.pulsePeriod.ToString() + "ms quietPeriod=" + this.quietPeriod.ToString() + "ms");
 
             this.arrayDelay = new List<int>(numberOfPulse);
             if(this.numberOfPulse == 1) {
-                logger.Write(LoggerLevel.Inf, "PulseCalculator : interval between pulse is " + (this.quietPeriod + this.pulsePeriod).ToString() + "ms");
+                logger.Write(LoggerLevel.Information, "PulseCalculator : interval between pulse is " + (this.quietPeriod + this.pulsePeriod).ToString() + "ms");
                 // With a single pulse the cycle is one delay of both periods added together.
                 this.arrayDelay.Add(this.quietPeriod + this.pulsePeriod);
             } else {
@@ -51,7 +51,7 @@ namespace DorsaNia.Components {
                 // Integer division drops the remainder. With the defaults, 40000 / 99 = 404 ms, so
                 // the pulses span 39996 ms.
                 int interval = this.pulsePeriod / (this.numberOfPulse - 1);
-                logger.Write(LoggerLevel.Inf, "PulseCalculator : interval between pulse is " + interval.ToString() + "ms");
+                logger.Write(LoggerLevel.Information, "PulseCalculator : interval between pulse is " + interval.ToString() + "ms");
                 for (int i = 0; i < this.numberOfPulse - 1; i++) this.arrayDelay.Add(interval);
                 this.arrayDelay.Add(this.quietPeriod); 
             }

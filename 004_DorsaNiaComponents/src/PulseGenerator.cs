@@ -40,17 +40,17 @@ public class PulseGenerator : BaseGenerator
 			throw new System.ArgumentOutOfRangeException("setting 'type' value '"+calculatorType+"' is incorrect for PulseGenerator "+context.Name, ex);
 		}
 		calculator.Initialize(context.Initialization, context.Logger);
-		context.Logger.Write(LoggerLevel.Info, "PulseGenerator "+context.Name+ " initialized");
+		context.Logger.Write(LoggerLevel.Information, "PulseGenerator "+context.Name+ " initialized");
 	}
 	public override void Run()
 	{
-		context.Logger.Write(LoggerLevel.Info, "PulseGenerator "+context.Name+ " started");
+		context.Logger.Write(LoggerLevel.Information, "PulseGenerator "+context.Name+ " started");
 		// Reset runs once per Run, so a restarted generator starts its schedule afresh.
 		calculator.Reset();
 		while (!MustStop)
 		{
 			PulseEvent pulseInfos = null;
-			context.Logger.Write(LoggerLevel.Info, "PulseGenerator "+context.Name+ " launch an event");
+			context.Logger.Write(LoggerLevel.Information, "PulseGenerator "+context.Name+ " launch an event");
 			pulseInfos = (PulseEvent)context.GetNewGeneratorEvent(typeof(PulseEvent),new object[]{ data });
 
 			//generate the event and run EventReceivers
@@ -71,12 +71,12 @@ public class PulseGenerator : BaseGenerator
 				context.Logger.Write(LoggerLevel.Error, "PulseGenerator "+context.Name+ " error while waiting", ex);
 			}
 		}
-		context.Logger.Write(LoggerLevel.Info, "PulseGenerator "+context.Name+ " stopped");
+		context.Logger.Write(LoggerLevel.Information, "PulseGenerator "+context.Name+ " stopped");
 	}
 	public override void Stop()
 	{
 		base.Stop();
-		context.Logger.Write(LoggerLevel.Info, "PulseGenerator "+context.Name+ " stop registered");
+		context.Logger.Write(LoggerLevel.Information, "PulseGenerator "+context.Name+ " stop registered");
 	}
 	#endregion
 }

@@ -34,7 +34,7 @@ namespace DorsaNia.Components {
             if (!string.IsNullOrEmpty(value)) start = RecurrenceDateTime.ToDateTime(value);
             else start = DateTime.Now;
 
-            this.context.Logger.Write(LoggerLevel.Inf, "RecurrenceGenerator " + this.context.Name + " initialized");
+            this.context.Logger.Write(LoggerLevel.Information, "RecurrenceGenerator " + this.context.Name + " initialized");
 
         }
 
@@ -42,7 +42,7 @@ namespace DorsaNia.Components {
             TimeSpan delay;
             DateTime? next = new Nullable<DateTime>(start);
 
-            this.context.Logger.Write(LoggerLevel.Inf, "RecurrenceGenerator " + this.context.Name + " started");
+            this.context.Logger.Write(LoggerLevel.Information, "RecurrenceGenerator " + this.context.Name + " started");
 
             while (!this.MustStop) {
 
@@ -64,14 +64,14 @@ namespace DorsaNia.Components {
                     }
 
                     if (!next.HasValue) {
-                        this.context.Logger.Write(LoggerLevel.Vrb, "RecurrenceGenerator " + this.context.Name + " no more occurence");
+                        this.context.Logger.Write(LoggerLevel.Debug, "RecurrenceGenerator " + this.context.Name + " no more occurence");
                         break;
                     }
                 } catch (Exception ex) {
-                    this.context.Logger.Write(LoggerLevel.Err, "RecurrenceGenerator " + this.context.Name + " error while waiting", ex);
+                    this.context.Logger.Write(LoggerLevel.Error, "RecurrenceGenerator " + this.context.Name + " error while waiting", ex);
                 }
 
-                this.context.Logger.Write(LoggerLevel.Inf, "RecurrenceGenerator " + this.context.Name + " launch an event");
+                this.context.Logger.Write(LoggerLevel.Information, "RecurrenceGenerator " + this.context.Name + " launch an event");
                 // Event arguments are the rule text, the start date and the configured data, in
                 // that order.
                 object[] args = new object[3];
@@ -81,7 +81,7 @@ namespace DorsaNia.Components {
                 RecurrenceEvent e = (RecurrenceEvent)this.context.GetNewGeneratorEvent(typeof(RecurrenceEvent), args);
                 this.OnNewEvent(e);
             }
-            this.context.Logger.Write(LoggerLevel.Inf, "RecurrenceGenerator " + this.context.Name + " stopped");
+            this.context.Logger.Write(LoggerLevel.Information, "RecurrenceGenerator " + this.context.Name + " stopped");
         }        
 
     }

@@ -5,16 +5,30 @@ using System.Text;
 namespace DorsaNia.Components
 {
     /// <summary>
-    /// List of weekday items that can be locked with RejectAllValues. The lock blocks Add and the
-    /// indexer setter, but Clear and Remove still work.
+    /// List of weekday items limited by their occurrence number, that can be locked with
+    /// RejectAllValues. Values are checked only by Add and the indexer setter; the lock blocks
+    /// them, but Clear and Remove still work.
     /// </summary>
     public class RecurrenceListWeekDay : IList<RecurrenceListWeekDayItem>
     {
         private List<RecurrenceListWeekDayItem> list;
         private bool rejectAllValues;
+        private int min;
+        private int max;
+        private bool zeroInclude;
 
-        public RecurrenceListWeekDay()
+        /// <summary>
+        /// Occurrences -53..53, 0 meaning every occurrence of the weekday.
+        /// </summary>
+        public RecurrenceListWeekDay() : this(-53, 53, true)
         {
+        }
+
+        public RecurrenceListWeekDay(int min, int max, bool zeroInclude)
+        {
+            this.min = min;
+            this.max = max;
+            this.zeroInclude = zeroInclude;
             list = new List<RecurrenceListWeekDayItem>();
             rejectAllValues = false;
         }
@@ -88,12 +102,12 @@ namespace DorsaNia.Components
 
         public void Insert(int index, RecurrenceListWeekDayItem item)
         {
-            throw new NotImplementedException();
+            throw new NotSupportedException("Insert is not supported");
         }
 
         public void RemoveAt(int index)
         {
-            throw new NotImplementedException();
+            throw new NotSupportedException("RemoveAt is not supported");
         }
 
         public RecurrenceListWeekDayItem this[int index]
@@ -106,6 +120,7 @@ namespace DorsaNia.Components
             {
                 if (rejectAllValues == true)
                     throw new ArgumentException("Values are not allowed");
+                CheckOccurence(value);
                 list[index] = value;
             }
         }
@@ -119,8 +134,20 @@ namespace DorsaNia.Components
         {
             if(rejectAllValues == true)
                 throw new ArgumentException("Values are not allowed");
+            CheckOccurence(item);
 
             list.Add(item);
+        }
+
+        /// <summary>
+        /// Plain weekday items have occurrence 0, so excluding zero rejects every "all
+        /// occurrences" item. The zero check comes first and gives its own message; the range
+        /// check also applies to occurrence 0.
+        /// </summary>
+        private void CheckOccurence(RecurrenceListWeekDayItem item)
+        {
+            if (!zeroInclude && item.Occurence == 0) throw new ArgumentOutOfRangeException("Zero is not allowed");
+            if (item.Occurence < min || item.Occurence > max) throw new ArgumentOutOfRangeException("Must be between " + min.ToString() + " and " + max.ToString());
         }
 
         public void Clear()
@@ -135,7 +162,7 @@ namespace DorsaNia.Components
 
         public void CopyTo(RecurrenceListWeekDayItem[] array, int arrayIndex)
         {
-            throw new NotImplementedException();
+            list.CopyTo(array, arrayIndex);
         }
 
         public int Count

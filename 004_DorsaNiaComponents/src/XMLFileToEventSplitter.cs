@@ -27,7 +27,7 @@ namespace DorsaNia.Components
                 throw new ArgumentNullException("xpath", "setting 'xpath' is mandatory for XMLFileToEventSplitter");
             this.data = this.context.Initialization.GetAttribute("data");
 
-            this.context.Logger.Write(LoggerLevel.INFORM, "XMLFileToEventSplitter : xpath=" + this.xpath);
+            this.context.Logger.Write(LoggerLevel.Information, "XMLFileToEventSplitter : xpath=" + this.xpath);
         }
 
         public void SetFile(string fileName, string fileContent)

@@ -4,6 +4,7 @@ using System.Text;
 using System.Windows.Forms;
 
 using DorsaNia.Components;
+using Rfc2445WeekDay = DorsaNia.Components.RecurrenceWeekDay;
 
 namespace RecurrenceCoding
 {
