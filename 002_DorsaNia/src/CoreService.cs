@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.ServiceProcess;
 using System.Configuration;
 using System.Threading;
@@ -109,6 +110,14 @@ namespace DorsaNia
                 }
 
                 loggerAggregate.Write(LoggerLevel.Information, "Service " + ServiceName + " initializing", LoggerEvent.ServiceService_Initialize);
+
+                // Every queue opens a counter of the category named after the service.
+                if (!PerformanceCounterCategory.Exists(ServiceName))
+                {
+                    CounterCreationDataCollection counters = new CounterCreationDataCollection();
+                    counters.Add(new CounterCreationData(CounterName, "Events waiting in a queue", PerformanceCounterType.NumberOfItems32));
+                    PerformanceCounterCategory.Create(ServiceName, "Queues of service " + ServiceName, PerformanceCounterCategoryType.MultiInstance, counters);
+                }
                 dispatcher = new Dispatcher(serviceContext, loggerAggregate);
                 dispatcher.Initialize(serviceConfiguration.Generators, serviceConfiguration.Groups);
 
@@ -151,6 +160,16 @@ namespace DorsaNia
             InternalStop();
         }
         #region events handler
+
+        /// <summary>
+        /// OnStart event handler, runs MainCore in the coreThread
+        /// </summary>
+        protected override void OnStart(string[] args)
+        {
+            coreThread = new Thread(new ThreadStart(MainCore));
+            coreThread.Name = ServiceName;
+            coreThread.Start();
+        }
 
         /// <summary>
         /// OnPause event handler, stop dispatching events
@@ -357,8 +376,9 @@ namespace DorsaNia
                 {
                     // Asking for one more second each second keeps the service control manager
                     // from timing out the stop. A 30 second TimeoutOnStop allows about 30
-                    // requests.
-                    RequestAdditionalTime(1000);       
+                    // requests. mono-service does not implement it: the loop then only waits.
+                    try { RequestAdditionalTime(1000); }
+                    catch (NotImplementedException) { }
                     Thread.Sleep(1000);
                     if (!this.IsRunning)
                         return;

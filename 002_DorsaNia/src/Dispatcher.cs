@@ -558,7 +558,7 @@ namespace DorsaNia
                 {
                     // Each subscribing group gets its own ReceiverEvent and EventContext around
                     // the same generator event.
-                    foreach (string g in item.Value.GroupSubscribers)
+                    foreach (string g in generators[gen.Element.GeneratorName].GroupSubscribers)
                     {
                         // construction de l'evenement dans la queue
                         ReceiverEvent ev = new ReceiverEvent();
