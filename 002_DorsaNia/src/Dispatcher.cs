@@ -614,9 +614,9 @@ namespace DorsaNia
 
                 DumpPoolTread();
 
-                // Outside console mode one pool thread counts as permanently busy, so the count is
-                // raised by one. Without that the loop would never end.
-                if (!serviceContext.UnderConsole)
+                // Outside console mode the service control manager's stop request holds one pool
+                // thread, so the count is raised by one. mono-service calls OnStop outside the pool.
+                if (!serviceContext.UnderConsole && Type.GetType("Mono.Runtime") == null)
                     wcurmin++;
             }
             while (wcurmin != wtmax);
