@@ -350,9 +350,10 @@ namespace DorsaNia.Components
 
         void calculator_OnCheckStopAfterLimit(object sender, RecurrenceCheckStopEventArgs e)
         {
-            // The search ends once an interval starts later than 'after'. afterResult stays null
-            // unless a result handler set it before that.
-            if (e.StartInterval > this.afterLimit)
+            // A period is announced before it is expanded, so the next date usually lies in a
+            // period that starts after 'after': the walk goes on until the result handler finds
+            // it. Only a rule that gives nothing in 400 years (one Gregorian cycle) is given up.
+            if (e.StartInterval.Year - this.afterLimit.Year > 400)
             {
                 e.Stop = true;
             }
@@ -378,11 +379,10 @@ namespace DorsaNia.Components
 
         void calculator_OnCheckStopToLimit(object sender, RecurrenceCheckStopEventArgs e)
         {
-            // The interval end is moved back one day before the comparison. Example: with the
-            // limit at noon on day 10 and EndInterval at midnight starting day 11, minus one day
-            // gives midnight starting day 10. That is not past noon, so the run goes on. With
-            // EndInterval at midnight starting day 12, it stops.
-            if (e.EndInterval.AddDays(-1) > toLimit)
+            // The period is announced before it is expanded: the walk ends at the first period
+            // that starts after the limit. Later dates inside earlier periods are stopped by
+            // calculator_OnResultToLimit.
+            if (e.StartInterval > toLimit)
             {
                 e.Stop = true;
                 return;
