@@ -68,7 +68,9 @@ namespace DorsaNia
                 {
                     this.counter.RawValue = 0;
                     this.counter.Close();
-                    this.counter.RemoveInstance();
+                    // Mono does not implement RemoveInstance: the instance stays until the process ends.
+                    try { this.counter.RemoveInstance(); }
+                    catch (NotImplementedException) { }
                     this.counter.Dispose();
                 }
 			}
