@@ -115,8 +115,8 @@ namespace DorsaNia.Tests
     }
 
     /// <summary>
-    /// DorsaNia.exe run under mono-service (-Service -Name:name) in a temporary folder, which is
-    /// its working folder; the configuration text given becomes its DorsaNia.exe.config.
+    /// DorsaNia.exe run under mono-service (-Service -Name:name), or in its console window
+    /// (-Console -Name:name), in a temporary folder, which is its working folder; the configuration text given becomes its DorsaNia.exe.config.
     /// Dispose kills it if still running and deletes the folder.
     /// </summary>
     internal sealed class ServiceRun : IDisposable
@@ -124,7 +124,7 @@ namespace DorsaNia.Tests
         private Process process;
         private StringBuilder output = new StringBuilder();
 
-        public ServiceRun(string configText, string name)
+        public ServiceRun(string configText, string name, bool console = false)
         {
             Folder = Path.Combine(Path.GetTempPath(), "DorsaNia-" + Guid.NewGuid().ToString("N"));
             string bin = Path.Combine(Folder, "bin");
@@ -139,8 +139,11 @@ namespace DorsaNia.Tests
             if (!File.Exists(kernel32))
                 Process.Start("sh", TestService.RepositoryFile("stubs/kernel32/build.sh")).WaitForExit();
 
-            ProcessStartInfo info = new ProcessStartInfo("mono-service",
+            ProcessStartInfo info = console
+                ? new ProcessStartInfo("mono", Path.Combine(bin, "DorsaNia.exe") + " -Console -Name:" + name)
+                : new ProcessStartInfo("mono-service",
                 "--no-daemon -l:" + Path.Combine(Folder, "lock") + " -d:" + Folder + " " + Path.Combine(bin, "DorsaNia.exe") + " -Service -Name:" + name);
+            info.WorkingDirectory = Folder;
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
             info.RedirectStandardError = true;
