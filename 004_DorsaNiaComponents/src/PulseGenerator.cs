@@ -51,7 +51,7 @@ public class PulseGenerator : BaseGenerator
 		{
 			PulseEvent pulseInfos = null;
 			context.Logger.Write(LoggerLevel.Information, "PulseGenerator "+context.Name+ " launch an event");
-			pulseInfos = (PulseEvent)context.GetNewGeneratorEvent(typeof(PulseEvent),new object[]{ data });
+			pulseInfos = (PulseEvent)context.GetNewGeneratorEvent(typeof(PulseEvent),new object[]{ calculatorType, data });
 
 			//generate the event and run EventReceivers
 			OnNewEvent(pulseInfos);
