@@ -10,7 +10,7 @@ namespace SetManualEvent
             // Any argument count other than one prints the syntax and does nothing.
             if (args.Length != 1)
             {
-                Console.WriteLine("Syntax : SetManualGenerator <ManualGenerator identifier>");
+                Console.WriteLine("Syntax : SetManualEvent <ManualGenerator identifier>");
                 return;
             }
             try
