@@ -39,7 +39,7 @@ namespace DorsaNia.Components
                 }
                 catch (Exception ex)
                 {
-                    throw new ArgumentOutOfRangeException("value for setting 'notifyFilters' is incorrect for FileWatcherGenerator " + context.Name, ex);
+                    throw new ArgumentOutOfRangeException("value for setting 'notifyFilter' is incorrect for FileWatcherGenerator " + context.Name, ex);
                 }
             }
 
