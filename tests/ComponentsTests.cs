@@ -11,87 +11,87 @@ using Xunit;
 
 namespace DorsaNia.Tests
 {
-    /// <summary>Settings of a plug-in, written "key=value;key=value".</summary>
-    class Settings : IInitialization
+    public class ComponentsTests : IDisposable
     {
-        readonly Dictionary<string, string> values = new Dictionary<string, string>();
-
-        public Settings(string pairs)
+        /// <summary>Settings of a plug-in, written "key=value;key=value".</summary>
+        class Settings : IInitialization
         {
-            foreach (string p in pairs.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
-                values[p.Substring(0, p.IndexOf('='))] = p.Substring(p.IndexOf('=') + 1);
+            readonly Dictionary<string, string> values = new Dictionary<string, string>();
+
+            public Settings(string pairs)
+            {
+                foreach (string p in pairs.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                    values[p.Substring(0, p.IndexOf('='))] = p.Substring(p.IndexOf('=') + 1);
+            }
+
+            public string GetAttribute(string name)
+            {
+                string v;
+                return values.TryGetValue(name, out v) ? v : null;
+            }
         }
 
-        public string GetAttribute(string name)
+        /// <summary>Keeps every line a plug-in logs as "Level message".</summary>
+        class RecordingLogger : ILogger
         {
-            string v;
-            return values.TryGetValue(name, out v) ? v : null;
-        }
-    }
+            public readonly ConcurrentQueue<string> Lines = new ConcurrentQueue<string>();
 
-    /// <summary>Keeps every line a plug-in logs as "Level message".</summary>
-    class RecordingLogger : ILogger
-    {
-        public readonly ConcurrentQueue<string> Lines = new ConcurrentQueue<string>();
-
-        void Add(LoggerLevel l, string m, Exception ex = null) { Lines.Enqueue(l + " " + m + (ex == null ? "" : " !" + ex.GetType().Name)); }
-        public bool Has(string text) { return Lines.Any(l => l.Contains(text)); }
-        public void Initialize(LoggerContext ctx) { }
-        public void Write(LoggerLevel l, string m) { Add(l, m); }
-        public void Write(LoggerLevel l, string m, int id) { Add(l, m); }
-        public void Write(LoggerLevel l, string m, int id, int c) { Add(l, m); }
-        public void Write(LoggerLevel l, string m, int id, int c, byte[] d) { Add(l, m); }
-        public void Write(LoggerLevel l, string m, Exception ex) { Add(l, m, ex); }
-        public void Write(LoggerLevel l, string m, int id, Exception ex) { Add(l, m, ex); }
-        public void Write(LoggerLevel l, string m, int id, int c, Exception ex) { Add(l, m, ex); }
-    }
-
-    /// <summary>A generator run on its own thread, as the dispatcher runs it; its events are kept with their time.</summary>
-    class RunningGenerator : IDisposable
-    {
-        readonly IGenerator generator;
-        readonly Thread thread;
-        public readonly BlockingCollection<Tuple<GeneratorEvent, long>> Events = new BlockingCollection<Tuple<GeneratorEvent, long>>();
-        readonly Stopwatch clock = Stopwatch.StartNew();
-
-        public RunningGenerator(IGenerator g, RecordingLogger log)
-        {
-            generator = g;
-            g.NewEvent += (s, e) => Events.Add(Tuple.Create(e, clock.ElapsedMilliseconds));
-            thread = new Thread(g.Run) { IsBackground = true };
-            thread.Start();
-            // Watchers listen only once Run has begun.
-            Tests.WaitFor(() => log.Has(" started"));
-            Thread.Sleep(300);
+            void Add(LoggerLevel l, string m, Exception ex = null) { Lines.Enqueue(l + " " + m + (ex == null ? "" : " !" + ex.GetType().Name)); }
+            public bool Has(string text) { return Lines.Any(l => l.Contains(text)); }
+            public void Initialize(LoggerContext ctx) { }
+            public void Write(LoggerLevel l, string m) { Add(l, m); }
+            public void Write(LoggerLevel l, string m, int id) { Add(l, m); }
+            public void Write(LoggerLevel l, string m, int id, int c) { Add(l, m); }
+            public void Write(LoggerLevel l, string m, int id, int c, byte[] d) { Add(l, m); }
+            public void Write(LoggerLevel l, string m, Exception ex) { Add(l, m, ex); }
+            public void Write(LoggerLevel l, string m, int id, Exception ex) { Add(l, m, ex); }
+            public void Write(LoggerLevel l, string m, int id, int c, Exception ex) { Add(l, m, ex); }
         }
 
-        /// <summary>Next event and its time in ms since the start.</summary>
-        public GeneratorEvent Next(out long at, int timeout = 10000)
+        /// <summary>A generator run on its own thread, as the dispatcher runs it; its events are kept with their time.</summary>
+        class RunningGenerator : IDisposable
         {
-            Tuple<GeneratorEvent, long> t;
-            Assert.True(Events.TryTake(out t, timeout), "no event within " + timeout + " ms");
-            at = t.Item2;
-            return t.Item1;
+            readonly IGenerator generator;
+            readonly Thread thread;
+            public readonly BlockingCollection<Tuple<GeneratorEvent, long>> Events = new BlockingCollection<Tuple<GeneratorEvent, long>>();
+            readonly Stopwatch clock = Stopwatch.StartNew();
+
+            public RunningGenerator(IGenerator g, RecordingLogger log)
+            {
+                generator = g;
+                g.NewEvent += (s, e) => Events.Add(Tuple.Create(e, clock.ElapsedMilliseconds));
+                thread = new Thread(g.Run) { IsBackground = true };
+                thread.Start();
+                // Watchers listen only once Run has begun.
+                WaitFor(() => log.Has(" started"));
+                Thread.Sleep(300);
+            }
+
+            /// <summary>Next event and its time in ms since the start.</summary>
+            public GeneratorEvent Next(out long at, int timeout = 10000)
+            {
+                Tuple<GeneratorEvent, long> t;
+                Assert.True(Events.TryTake(out t, timeout), "no event within " + timeout + " ms");
+                at = t.Item2;
+                return t.Item1;
+            }
+
+            public GeneratorEvent Next() { long at; return Next(out at); }
+
+            public void Dispose()
+            {
+                generator.Stop();
+                Assert.True(thread.Join(10000), "Run did not end after Stop");
+            }
         }
 
-        public GeneratorEvent Next() { long at; return Next(out at); }
-
-        public void Dispose()
-        {
-            generator.Stop();
-            Assert.True(thread.Join(10000), "Run did not end after Stop");
-        }
-    }
-
-    public class Tests : IDisposable
-    {
         readonly string dir = Path.Combine(Path.GetTempPath(), "dorsania-tests-" + Guid.NewGuid().ToString("N"));
         readonly RecordingLogger log = new RecordingLogger();
 
-        public Tests() { Directory.CreateDirectory(dir); }
+        public ComponentsTests() { Directory.CreateDirectory(dir); }
         public void Dispose() { try { Directory.Delete(dir, true); } catch { } }
 
-        internal static void WaitFor(Func<bool> condition, int timeout = 10000)
+        static void WaitFor(Func<bool> condition, int timeout = 10000)
         {
             Stopwatch sw = Stopwatch.StartNew();
             while (!condition() && sw.ElapsedMilliseconds < timeout) Thread.Sleep(20);
