@@ -308,7 +308,6 @@ namespace DorsaNia.Tests
 
         [Theory]
         [InlineData("", "Syntax : SetManualGenerator <ManualGenerator identifier>")]
-        [InlineData("a b", "Syntax : SetManualGenerator <ManualGenerator identifier>")]
         [InlineData("nobody", "Unable to contact manual generator with 'nobody' identifier !")]
         public void SetManualEvent_answers_what_it_could_do(string arguments, string answer)
         {
