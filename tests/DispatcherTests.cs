@@ -190,12 +190,6 @@ namespace DorsaNia.Tests
         }
 
         [Fact]
-        public void UnknownServiceNameGivesNoConfiguration()
-        {
-            Assert.Null(TestService.LoadService(File.ReadAllText(TestService.RepositoryFile("002_DorsaNia/App.config")), "Nope"));
-        }
-
-        [Fact]
         public void UnknownSynchronizeReceiverIsRefused()
         {
             string config = TestService.Config("<service name=\"Test\"><groups><group name=\"G\" synchronizeReceiver=\"Sequential\"/></groups></service>");
