@@ -265,7 +265,13 @@ namespace DorsaNia
             
             dispatcher.WaitForStop();
             dispatcher.WaitGarbageEmpty(serviceContext.DispatcherFrequency);
-            
+
+            // The events that have ended are finalized before the service is reported stopped
+            // (MSMQEvent commits its transaction in its finalizer); Mono does not finalize them
+            // when a service stops.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+
             // The loop was the only code waiting on the flag; after this it can no longer be set.
             stopServiceFlag.Close();
 

@@ -52,6 +52,8 @@ namespace DorsaNia
                     logger.Write(LoggerLevel.Error, "Error on Run method for receiver " + receiver.Name, ex);
                 }
             }
+            // The event is not held once run: an event that has left its group can be finalized.
+            node = null;
         }
 
         /// <summary>
@@ -72,6 +74,8 @@ namespace DorsaNia
                     logger.Write(LoggerLevel.Error, "Error on Run method for receiver " + receiver.Name, ex);
                 }
             }
+            // The event is not held once run: an event that has left its group can be finalized.
+            node = null;
         }
     }
 }
