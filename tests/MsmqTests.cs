@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using System.Messaging;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using DorsaNia.API;
 using DorsaNia.Components;
@@ -12,7 +13,8 @@ namespace DorsaNia.Tests
 {
     /// <summary>
     /// MSMQGenerator and MSMQReceiver against the real System.Messaging of Mono over RabbitMQ
-    /// (MONO_MESSAGING_PROVIDER must name the RabbitMQ provider).
+    /// (MONO_MESSAGING_PROVIDER must name the RabbitMQ provider), in services run as the README
+    /// says and unit by unit.
     /// </summary>
     public class MsmqTests : IDisposable
     {
@@ -20,16 +22,12 @@ namespace DorsaNia.Tests
         readonly string path = @".\private$\dorsania-test-" + Guid.NewGuid().ToString("N");
         readonly MessageQueue queue;
         readonly RecordingLogger logger = new RecordingLogger();
-        readonly List<MSMQEvent> events = new List<MSMQEvent>();
-        readonly EventContext eventContext;
         MSMQGenerator generator;
         Thread runner;
 
         public MsmqTests()
         {
             queue = MessageQueue.Create(path, true);
-            ServiceContext service = new ServiceContext("svc", 5000, false, 100, true);
-            eventContext = new EventContext(new GroupContext(service, "grp", ReceiverSynchronization.Independant, false, new List<string> { "gen" }));
         }
 
         public void Dispose()
@@ -41,85 +39,58 @@ namespace DorsaNia.Tests
         }
 
         [Fact]
-        public void PeekRaisesEachMessageOnceAndReceiverRemovesIt()
+        public void PeekServiceLogsEachMessageAndRemovesIt()
         {
             string[] sent = Send(3);
-            IReceiver receiver = (IReceiver)Activator.CreateInstance(Type.GetType("DorsaNia.Components.MSMQReceiver, DorsaNia.Components", true, true));
-            receiver.Initialize(new ReceiverContext(eventContext.GroupContext.ServiceContext, eventContext.GroupContext, "rcv", 1, ReceiverThreading.MonoThread, new Settings(), logger));
-            Start("Peek");
-
-            for (int i = 0; i < 3; i++)
+            using (ServiceRun run = new ServiceRun(Service("Peek", Receiver("PlugReceiver", "") + Receiver("MSMQReceiver", "")), "Msmq"))
             {
-                Assert.True(WaitFor(() => Count() == i + 1), "event " + (i + 1) + " not raised");
-                Thread.Sleep(5 * Delay);
-                Assert.Equal(i + 1, Count()); // still at the head, not raised again
-                MSMQEvent evt = events[i];
-                Assert.Equal(sent[i], evt.MessageId);
-                Assert.Equal(sent[i], evt.Message.Id);
-                Assert.Equal(MSMQGeneratorAction.Peek, evt.Action);
-                Assert.Null(evt.Transaction);
-                Assert.Equal("payload", evt.Data);
-                Assert.Equal(path, evt.QueueName);
-                receiver.Run(evt, eventContext);
+                TestService.WaitFor(() => sent.All(id => Logged(run, "PlugReceiver Plug MSMQEvent MessageId = " + id)) && QueueIsEmpty(), 120, "three messages logged and removed");
+                string[] log = StopService(run);
+                Assert.Equal(3, log.Count(l => l.Contains("MSMQGenerator Queue launch an event")));
+                Assert.Equal(sent, log.Where(l => l.Contains("PlugReceiver Plug start an event")).Select(l => Between(l, "[MessageId:", "]")));
+                Assert.All(log.Where(l => l.Contains("start an event")), l => Assert.Contains("[QueueName:" + path + "] [Action:Peek]", l));
             }
-            Stop();
-            Assert.Equal(3, Count());
-            Assert.Throws<MessageQueueException>(() => queue.Peek(TimeSpan.FromMilliseconds(500)));
+            Assert.True(QueueIsEmpty());
         }
 
         [Fact]
-        public void ReceivedMessageIsCommittedWhenItsEventIsFinalized()
+        public void ReceiveServiceRollsBackQueuedEventsAtStopAndReceivesThemAfterRestart()
         {
-            string[] sent = Send(1);
-            Start("Receive");
-            Assert.True(WaitFor(() => Count() == 1), "no event raised");
-            WeakReference transaction;
-            WeakReference weak = EndSequence(sent[0], out transaction);
-
-            // Once nothing holds the event its finalizer commits the transaction; only weak
-            // references are kept here, so the generator alone keeps the transaction alive.
-            for (int i = 0; i < 50 && weak.IsAlive; i++)
+            string[] sent = Send(3);
+            // The slow PlugReceiver keeps the events queued before the FileReceiver.
+            string config = Service("Receive", Receiver("PlugReceiver", Setting("minDelay", "3") + Setting("maxDelay", "3"))
+                + Receiver("FileReceiver", Setting("filenameFormat", "Msmq.txt") + Setting("headerFormat", "start") + Setting("lineFormat", "{1}") + Setting("lineArguments", "MessageId") + Setting("footerFormat", "end") + Setting("forceOpenCloseOnEvent", "true")));
+            string[] written, rolledBack;
+            using (ServiceRun run = new ServiceRun(config, "Msmq"))
             {
-                GC.Collect();
-                GC.WaitForPendingFinalizers();
-                Thread.Sleep(Delay);
+                TestService.WaitFor(() => run.Lines("Msmq.log").Count(l => l.Contains("launch an event")) == 3 && run.Lines("Msmq.txt").Contains(sent[0]),
+                    120, "three events at once (RabbitMQ started with rabbitmq/advanced.config?), the first written");
+                string[] log = StopService(run);
+                written = run.Lines("Msmq.txt").Where(sent.Contains).ToArray();
+                rolledBack = sent.Where(id => log.Any(l => l.Contains("Terminate MSMQEvent and rollback message") && l.Contains(id))).ToArray();
             }
-            Assert.False(weak.IsAlive);
-            Assert.NotEqual(MessageQueueTransactionStatus.Pending, StatusOf(transaction));
-            Thread.Sleep(5 * Delay);
-            Stop();
-            Assert.Equal(0, Count()); // not rolled back and received again
-            Assert.Throws<MessageQueueException>(() => queue.Peek(TimeSpan.FromMilliseconds(500)));
-        }
+            Assert.NotEmpty(rolledBack);
+            Assert.Equal(sent, written.Concat(rolledBack));
 
-        [Fact]
-        public void MessageAbortedAtServiceStopGoesBackToTheQueue()
-        {
-            string[] sent = Send(1);
-            Start("Receive");
-            Assert.True(WaitFor(() => Count() == 1), "no event raised");
-            MSMQEvent first = events[0];
-            Assert.Equal(sent[0], first.MessageId);
-            Assert.Equal(MessageQueueTransactionStatus.Pending, first.Transaction.Status);
-
-            first.Terminate(eventContext, EndCode.StopService, logger);
-            Assert.Equal(MessageQueueTransactionStatus.Aborted, first.Transaction.Status);
-            Assert.True(logger.Has(l => l.Contains("Terminate MSMQEvent and rollback message") && l.Contains(sent[0])));
-
-            // Once the aborted transaction is released the message is received again.
-            Assert.True(WaitFor(() => Count() == 2), "aborted message not received again");
-            MSMQEvent second = events[1];
-            Assert.Equal(sent[0], second.MessageId);
-            second.Terminate(eventContext, EndCode.StopService, logger);
-            Stop();
-            Assert.Equal(sent[0], queue.Peek(TimeSpan.FromSeconds(2)).Id);
+            // Written messages were committed at the stop; the rolled back ones come back once
+            // the first process has ended.
+            using (ServiceRun run = new ServiceRun(config, "Msmq"))
+            {
+                TestService.WaitFor(() => run.Lines("Msmq.txt").Count(sent.Contains) == rolledBack.Length, 120, "the rolled back messages written");
+                StopService(run);
+                Assert.Equal(rolledBack.OrderBy(id => id), run.Lines("Msmq.txt").Where(sent.Contains).OrderBy(id => id));
+            }
+            Assert.True(QueueIsEmpty());
         }
 
         [Fact]
         public void PollingErrorsAreLoggedAndStopStillEndsRun()
         {
-            StartOn(@"nohost.invalid\private$\dorsania-test", "Peek", null);
-            Assert.True(WaitFor(() => logger.Has(l => l.StartsWith("Error") && l.Contains("error while polling"))));
+            // A failure of this process only: an unreachable host would leave the provider's
+            // pooled connection closed for the next tests of the process.
+            Send(1);
+            Start(delegate { throw new InvalidOperationException("handler failed"); });
+            Assert.True(WaitFor(() => logger.Has(l => l.StartsWith("Error") && l.Contains("error while polling") && l.Contains("handler failed"))));
             Stopwatch watch = Stopwatch.StartNew();
             Stop();
             Assert.True(watch.ElapsedMilliseconds < 2 * Delay + 500, "stopped after " + watch.ElapsedMilliseconds + " ms");
@@ -136,33 +107,60 @@ namespace DorsaNia.Tests
         }
 
         /// <summary>
-        /// Ends the only event's sequence and lets it go; kept out of the test's own frame so
-        /// no stale reference there keeps the event alive.
+        /// The service stops (mono-service removes its lock file once OnStop has returned), but
+        /// its process stays: Mono's RabbitMQ client keeps its connections in foreground threads.
+        /// ServiceRun.Dispose kills it. Returns the service's log.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        WeakReference EndSequence(string sentId, out WeakReference transaction)
+        static string[] StopService(ServiceRun run)
         {
-            MSMQEvent evt;
-            lock (events)
-            {
-                evt = events[0];
-                events.Clear();
-            }
-            Assert.Equal(sentId, evt.MessageId);
-            evt.Terminate(eventContext, EndCode.EndSequence, logger);
-            Assert.Equal(MessageQueueTransactionStatus.Pending, evt.Transaction.Status);
-            transaction = new WeakReference(evt.Transaction);
-            return new WeakReference(evt);
+            run.Signal("TERM");
+            TestService.WaitFor(() => !File.Exists(Path.Combine(run.Folder, "lock")), 120, "the service to stop");
+            string[] log = run.Lines("Msmq.log");
+            Assert.Contains(log, l => l.EndsWith("Service Msmq stopped"));
+            return log;
         }
 
-        /// <summary>
-        /// Committed once collected: the generator drops a transaction only when it has ended.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        static MessageQueueTransactionStatus StatusOf(WeakReference weak)
+        string Service(string action, string receivers)
         {
-            MessageQueueTransaction transaction = (MessageQueueTransaction)weak.Target;
-            return transaction == null ? MessageQueueTransactionStatus.Committed : transaction.Status;
+            return TestService.Config("<service name=\"Msmq\" timeoutOnStop=\"60\" dispatcherFrequency=\"100\"><loggers><logger name=\"Log\" type=\"DorsaNia.Components.FileLogger, DorsaNia.Components\"><settings>"
+                + Setting("filenameFormat", "Msmq.log") + "</settings></logger></loggers><generators><generator name=\"Queue\" type=\"DorsaNia.Components.MSMQGenerator, DorsaNia.Components\"><settings>"
+                + Setting("queueName", path) + Setting("action", action) + Setting("delayPooling", "200") + "</settings></generator></generators>"
+                + "<groups><group name=\"Line\" subscribe=\"Queue\" synchronizeReceiver=\"ReceiversLine\">" + receivers + "</group></groups></service>");
+        }
+
+        static string Receiver(string type, string settings)
+        {
+            string name = type == "PlugReceiver" ? "Plug" : type == "FileReceiver" ? "File" : "Remove";
+            return "<add name=\"" + name + "\" type=\"DorsaNia.Components." + type + ", DorsaNia.Components\"><settings>" + settings + "</settings></add>";
+        }
+
+        static string Setting(string key, string value)
+        {
+            return "<setting key=\"" + key + "\" value=\"" + value + "\"/>";
+        }
+
+        static bool Logged(ServiceRun run, string text)
+        {
+            return run.Lines("Msmq.log").Any(l => l.Contains(text));
+        }
+
+        static string Between(string line, string before, string after)
+        {
+            int start = line.IndexOf(before) + before.Length;
+            return line.Substring(start, line.IndexOf(after, start) - start);
+        }
+
+        bool QueueIsEmpty()
+        {
+            try
+            {
+                queue.Peek(TimeSpan.FromMilliseconds(200));
+                return false;
+            }
+            catch (MessageQueueException)
+            {
+                return true;
+            }
         }
 
         string[] Send(int count)
@@ -177,23 +175,12 @@ namespace DorsaNia.Tests
             return ids;
         }
 
-        void Start(string action, Action<MSMQEvent> onEvent = null)
+        void Start(EventHandler<GeneratorEvent> onEvent)
         {
-            StartOn(path, action, onEvent);
-        }
-
-        void StartOn(string queueName, string action, Action<MSMQEvent> onEvent)
-        {
-            Settings settings = new Settings { { "queueName", queueName }, { "action", action }, { "delayPooling", Delay.ToString() }, { "data", "payload" } };
+            Settings settings = new Settings { { "queueName", path }, { "action", "Peek" }, { "delayPooling", Delay.ToString() } };
             generator = new MSMQGenerator();
             generator.Initialize(new GeneratorContext("svc", "gen", settings, logger, EventPriority.Normal));
-            generator.NewEvent += (sender, e) =>
-            {
-                if (onEvent != null)
-                    onEvent((MSMQEvent)e);
-                else
-                    lock (events) events.Add((MSMQEvent)e);
-            };
+            generator.NewEvent += onEvent;
             runner = new Thread(generator.Run);
             runner.Start();
         }
@@ -202,11 +189,6 @@ namespace DorsaNia.Tests
         {
             generator.Stop();
             Assert.True(runner.Join(10 * Delay), "Run did not end after Stop");
-        }
-
-        int Count()
-        {
-            lock (events) return events.Count;
         }
 
         static bool WaitFor(Func<bool> condition)
