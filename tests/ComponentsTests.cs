@@ -13,41 +13,6 @@ namespace DorsaNia.Tests
 {
     public class ComponentsTests : IDisposable
     {
-        /// <summary>Settings of a plug-in, written "key=value;key=value".</summary>
-        class Settings : IInitialization
-        {
-            readonly Dictionary<string, string> values = new Dictionary<string, string>();
-
-            public Settings(string pairs)
-            {
-                foreach (string p in pairs.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
-                    values[p.Substring(0, p.IndexOf('='))] = p.Substring(p.IndexOf('=') + 1);
-            }
-
-            public string GetAttribute(string name)
-            {
-                string v;
-                return values.TryGetValue(name, out v) ? v : null;
-            }
-        }
-
-        /// <summary>Keeps every line a plug-in logs as "Level message".</summary>
-        class RecordingLogger : ILogger
-        {
-            public readonly ConcurrentQueue<string> Lines = new ConcurrentQueue<string>();
-
-            void Add(LoggerLevel l, string m, Exception ex = null) { Lines.Enqueue(l + " " + m + (ex == null ? "" : " !" + ex.GetType().Name)); }
-            public bool Has(string text) { return Lines.Any(l => l.Contains(text)); }
-            public void Initialize(LoggerContext ctx) { }
-            public void Write(LoggerLevel l, string m) { Add(l, m); }
-            public void Write(LoggerLevel l, string m, int id) { Add(l, m); }
-            public void Write(LoggerLevel l, string m, int id, int c) { Add(l, m); }
-            public void Write(LoggerLevel l, string m, int id, int c, byte[] d) { Add(l, m); }
-            public void Write(LoggerLevel l, string m, Exception ex) { Add(l, m, ex); }
-            public void Write(LoggerLevel l, string m, int id, Exception ex) { Add(l, m, ex); }
-            public void Write(LoggerLevel l, string m, int id, int c, Exception ex) { Add(l, m, ex); }
-        }
-
         /// <summary>A generator run on its own thread, as the dispatcher runs it; its events are kept with their time.</summary>
         class RunningGenerator : IDisposable
         {
@@ -106,19 +71,19 @@ namespace DorsaNia.Tests
 
         GeneratorContext Gen(string settings, string name = "gen")
         {
-            return new GeneratorContext("svc", name, new Settings(settings.Replace("{dir}", dir)), log, EventPriority.Normal);
+            return new GeneratorContext("svc", name, new TestSettings(settings.Replace("{dir}", dir)), log, EventPriority.Normal);
         }
 
         ReceiverContext Rec(string settings)
         {
             ServiceContext sc = new ServiceContext("svc", 0, false, 0, false);
             GroupContext gc = new GroupContext(sc, "grp", ReceiverSynchronization.Independant, false, new List<string> { "gen" });
-            return new ReceiverContext(sc, gc, "rcv", 0, ReceiverThreading.MonoThread, new Settings(settings.Replace("{dir}", dir)), log);
+            return new ReceiverContext(sc, gc, "rcv", 0, ReceiverThreading.MonoThread, new TestSettings(settings.Replace("{dir}", dir)), log);
         }
 
         LoggerContext Log(string settings)
         {
-            return new LoggerContext(new ServiceContext("svc", 0, false, 0, false), "log", new Settings(settings.Replace("{dir}", dir)));
+            return new LoggerContext(new ServiceContext("svc", 0, false, 0, false), "log", new TestSettings(settings.Replace("{dir}", dir)));
         }
 
         RunningGenerator Start(string type, string settings)
@@ -163,6 +128,7 @@ namespace DorsaNia.Tests
         [InlineData("FileToEventGenerator", "path={dir};type=DorsaNia.Components.FixedFileToEventSplitter, DorsaNia.Components;masterRecord=A;allRecord=A;A=A,PA", typeof(ArgumentOutOfRangeException))]
         [InlineData("FileReceiver", "lineFormat=x", typeof(ArgumentNullException))]
         [InlineData("LaunchTaskReceiver", "commandLineFormat=x", typeof(ArgumentNullException))]
+        [InlineData("MSMQGenerator", "action=Peek", typeof(ArgumentNullException))]
         public void A_bad_setting_refuses_to_initialise(string type, string settings, Type expected)
         {
             object plugin = Load(type);
@@ -184,7 +150,7 @@ namespace DorsaNia.Tests
         public void A_calculator_gives_its_delays_over_and_over(string type, string settings, string delays)
         {
             IPulseCalculator calculator = (IPulseCalculator)Load(type);
-            calculator.Initialize(new Settings(settings), log);
+            calculator.Initialize(new TestSettings(settings), log);
             calculator.Reset();
             Assert.Equal(delays, string.Join(",", delays.Split(',').Select(d => calculator.NextDelay())));
         }

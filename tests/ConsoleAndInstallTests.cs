@@ -6,6 +6,7 @@ using Xunit;
 
 namespace DorsaNia.Tests
 {
+    [Collection("Display")]
     public class ConsoleAndInstallTests
     {
         /// <summary>
@@ -79,10 +80,10 @@ namespace DorsaNia.Tests
 
                 // Start, then Stop, clicked as a user does, again until the window answers (a
                 // button is disabled once clicked)
-                TestService.WaitFor(() => XDoTool("mousemove --window " + window + " 49 23 click 1") == ""
+                TestService.WaitFor(() => XDoTool("windowraise " + window + " mousemove --window " + window + " 49 23 click 1") == ""
                     && run.Lines("Demo.log").Any(l => l.EndsWith("Service Demo started")), 60, "the start");
                 TestService.WaitFor(() => run.Lines("Demo.log").Any(l => l.Contains("PlugReceiver Plug stop an event")), 60, "an event run");
-                TestService.WaitFor(() => XDoTool("mousemove --window " + window + " 130 23 click 1") == ""
+                TestService.WaitFor(() => XDoTool("windowraise " + window + " mousemove --window " + window + " 130 23 click 1") == ""
                     && run.Lines("Demo.log").Any(l => l.EndsWith("Service Demo stopping")), 60, "the stop");
                 TestService.WaitFor(() => run.Lines("Demo.log").Last().EndsWith("Service Demo stopped"), 60, "the end of the stop");
 

@@ -90,20 +90,10 @@ namespace DorsaNia.Tests
             // pooled connection closed for the next tests of the process.
             Send(1);
             Start(delegate { throw new InvalidOperationException("handler failed"); });
-            Assert.True(WaitFor(() => logger.Has(l => l.StartsWith("Error") && l.Contains("error while polling") && l.Contains("handler failed"))));
+            Assert.True(WaitFor(() => logger.Lines.Any(l => l.StartsWith("Error MSMQGenerator gen error while polling") && l.EndsWith("!InvalidOperationException"))));
             Stopwatch watch = Stopwatch.StartNew();
             Stop();
             Assert.True(watch.ElapsedMilliseconds < 2 * Delay + 500, "stopped after " + watch.ElapsedMilliseconds + " ms");
-        }
-
-        [Fact]
-        public void MissingQueueNameIsRefused()
-        {
-            MSMQGenerator gen = new MSMQGenerator();
-            Settings settings = new Settings { { "action", "Peek" } };
-            ArgumentNullException ex = Assert.Throws<ArgumentNullException>(() => gen.Initialize(new GeneratorContext("svc", "gen", settings, logger, EventPriority.Normal)));
-            Assert.Equal("queueName", ex.ParamName);
-            Assert.Contains("setting 'queueName' is mandatory for MSMQGenerator gen", ex.Message);
         }
 
         /// <summary>
@@ -177,7 +167,7 @@ namespace DorsaNia.Tests
 
         void Start(EventHandler<GeneratorEvent> onEvent)
         {
-            Settings settings = new Settings { { "queueName", path }, { "action", "Peek" }, { "delayPooling", Delay.ToString() } };
+            TestSettings settings = new TestSettings("queueName=" + path + ";action=Peek;delayPooling=" + Delay);
             generator = new MSMQGenerator();
             generator.Initialize(new GeneratorContext("svc", "gen", settings, logger, EventPriority.Normal));
             generator.NewEvent += onEvent;
@@ -196,41 +186,6 @@ namespace DorsaNia.Tests
             for (int i = 0; i < 100 && !condition(); i++)
                 Thread.Sleep(Delay);
             return condition();
-        }
-
-        class Settings : Dictionary<string, string>, IInitialization
-        {
-            public Settings() : base(StringComparer.OrdinalIgnoreCase) { }
-
-            public string GetAttribute(string name)
-            {
-                string value;
-                return TryGetValue(name, out value) ? value : null;
-            }
-        }
-
-        class RecordingLogger : ILogger
-        {
-            readonly List<string> lines = new List<string>();
-
-            public bool Has(Predicate<string> match)
-            {
-                lock (lines) return lines.Exists(match);
-            }
-
-            public void Initialize(LoggerContext ctx) { }
-            public void Write(LoggerLevel level, string message) { Add(level, message); }
-            public void Write(LoggerLevel level, string message, int messageId) { Add(level, message); }
-            public void Write(LoggerLevel level, string message, int messageId, int category) { Add(level, message); }
-            public void Write(LoggerLevel level, string message, int messageId, int category, byte[] data) { Add(level, message); }
-            public void Write(LoggerLevel level, string message, Exception ex) { Add(level, message + " : " + ex.Message); }
-            public void Write(LoggerLevel level, string message, int messageId, Exception ex) { Add(level, message + " : " + ex.Message); }
-            public void Write(LoggerLevel level, string message, int messageId, int category, Exception ex) { Add(level, message + " : " + ex.Message); }
-
-            void Add(LoggerLevel level, string message)
-            {
-                lock (lines) lines.Add(level + " " + message);
-            }
         }
     }
 }

@@ -6,6 +6,8 @@ using Xunit;
 
 namespace DorsaNia.Tests
 {
+    // Its window and the console window of ConsoleAndInstallTests share the display: one at a time
+    [Collection("Display")]
     public class RecurrenceCodingTests
     {
         private static Dictionary<string, bool> RunShippedSamples(Action<TestSample> change)

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using DorsaNia.API;
 
@@ -94,5 +97,40 @@ namespace DorsaNia.Tests
         {
             Record.Append(context.Initialization.GetAttribute("file"), "terminated " + context.Name);
         }
+    }
+
+    /// <summary>Settings of a plug-in, written "key=value;key=value".</summary>
+    internal class TestSettings : IInitialization
+    {
+        readonly Dictionary<string, string> values = new Dictionary<string, string>();
+
+        public TestSettings(string pairs)
+        {
+            foreach (string p in pairs.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                values[p.Substring(0, p.IndexOf('='))] = p.Substring(p.IndexOf('=') + 1);
+        }
+
+        public string GetAttribute(string name)
+        {
+            string v;
+            return values.TryGetValue(name, out v) ? v : null;
+        }
+    }
+
+    /// <summary>Keeps every line a plug-in logs as "Level message".</summary>
+    internal class RecordingLogger : ILogger
+    {
+        public readonly ConcurrentQueue<string> Lines = new ConcurrentQueue<string>();
+
+        void Add(LoggerLevel l, string m, Exception ex = null) { Lines.Enqueue(l + " " + m + (ex == null ? "" : " !" + ex.GetType().Name)); }
+        public bool Has(string text) { return Lines.Any(l => l.Contains(text)); }
+        public void Initialize(LoggerContext ctx) { }
+        public void Write(LoggerLevel l, string m) { Add(l, m); }
+        public void Write(LoggerLevel l, string m, int id) { Add(l, m); }
+        public void Write(LoggerLevel l, string m, int id, int c) { Add(l, m); }
+        public void Write(LoggerLevel l, string m, int id, int c, byte[] d) { Add(l, m); }
+        public void Write(LoggerLevel l, string m, Exception ex) { Add(l, m, ex); }
+        public void Write(LoggerLevel l, string m, int id, Exception ex) { Add(l, m, ex); }
+        public void Write(LoggerLevel l, string m, int id, int c, Exception ex) { Add(l, m, ex); }
     }
 }

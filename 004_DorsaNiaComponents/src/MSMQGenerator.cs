@@ -85,7 +85,7 @@ namespace DorsaNia.Components
                 catch (MessageQueueException ex)
                 {
                     // Peek and Receive throw this when no message came within the delay.
-                    context.Logger.Write(LoggerLevel.Debug, "MSMQGenerator " + context.Name + " no message read on " + queueName, ex);
+                    context.Logger.Write(LoggerLevel.Debug, "MSMQGenerator " + context.Name + " no message read on " + queueName + " : " + ex.Message);
                 }
                 catch (Exception ex)
                 {
