@@ -28,7 +28,7 @@ namespace DorsaNia.Tests
                 thread = new Thread(g.Run) { IsBackground = true };
                 thread.Start();
                 // Watchers listen only once Run has begun.
-                WaitFor(() => log.Has(" started"));
+                TestService.WaitFor(() => log.Has(" started"), 10, "the generator's start");
                 Thread.Sleep(300);
             }
 
@@ -56,12 +56,6 @@ namespace DorsaNia.Tests
         public ComponentsTests() { Directory.CreateDirectory(dir); }
         public void Dispose() { try { Directory.Delete(dir, true); } catch { } }
 
-        static void WaitFor(Func<bool> condition, int timeout = 10000)
-        {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (!condition() && sw.ElapsedMilliseconds < timeout) Thread.Sleep(20);
-            Assert.True(condition(), "condition not met within " + timeout + " ms");
-        }
 
         /// <summary>Loads a plug-in by its type name, as the service does.</summary>
         static object Load(string type)
@@ -318,7 +312,7 @@ namespace DorsaNia.Tests
             r.Run(first, new EventContext(ctx.GroupContext));
             r.Run(Gen("", "/no/such/task").GetNewGeneratorEvent(), new EventContext(ctx.GroupContext));
             r.Run(last, new EventContext(ctx.GroupContext));
-            WaitFor(() => File.Exists(output) && File.ReadAllLines(output).Length == 2);
+            TestService.WaitFor(() => File.Exists(output) && File.ReadAllLines(output).Length == 2, 10, "the two task lines");
             Assert.Equal(new[] { first.Id.ToString(), last.Id.ToString() }, File.ReadAllLines(output).OrderBy(l => l == last.Id.ToString()));
             Assert.True(log.Has("Error Error when launching task /no/such/task with arguments"));
         }

@@ -90,7 +90,7 @@ namespace DorsaNia.Tests
             // pooled connection closed for the next tests of the process.
             Send(1);
             Start(delegate { throw new InvalidOperationException("handler failed"); });
-            Assert.True(WaitFor(() => logger.Lines.Any(l => l.StartsWith("Error MSMQGenerator gen error while polling") && l.EndsWith("!InvalidOperationException"))));
+            TestService.WaitFor(() => logger.Lines.Any(l => l.StartsWith("Error MSMQGenerator gen error while polling") && l.EndsWith("!InvalidOperationException")), 10, "the polling error");
             Stopwatch watch = Stopwatch.StartNew();
             Stop();
             Assert.True(watch.ElapsedMilliseconds < 2 * Delay + 500, "stopped after " + watch.ElapsedMilliseconds + " ms");
@@ -179,13 +179,6 @@ namespace DorsaNia.Tests
         {
             generator.Stop();
             Assert.True(runner.Join(10 * Delay), "Run did not end after Stop");
-        }
-
-        static bool WaitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 100 && !condition(); i++)
-                Thread.Sleep(Delay);
-            return condition();
         }
     }
 }
