@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using DorsaNia.API;
@@ -108,6 +109,21 @@ namespace DorsaNia.Tests
                 }
                 Assert.Contains("terminate Slow s4 StopService", lines);
                 Assert.Contains("terminated R", lines);
+            }
+        }
+
+        [Fact]
+        public void StopEndsAGeneratorThatHangsAfterTimeoutOnStopSeconds()
+        {
+            string service = "<service name=\"Test\" timeoutOnStop=\"5\"><loggers><logger name=\"L\" type=\"DorsaNia.Components.FileLogger, DorsaNia.Components\">"
+                + "<settings><setting key=\"filenameFormat\" value=\"Test.log\"/></settings></logger></loggers><generators><generator name=\"Stuck\" type=\"DorsaNia.Tests.StuckGenerator, DorsaNia.Tests\"/>"
+                + "</generators><groups><group name=\"G\" subscribe=\"Stuck\">" + Receiver("R", "record.txt") + "</group></groups></service>";
+            using (ServiceRun run = new ServiceRun(TestService.Config(service), "Test"))
+            {
+                TestService.WaitFor(() => run.Lines("Test.log").Any(l => l.EndsWith("Service Test started")), 90, "the start");
+                Stopwatch watch = Stopwatch.StartNew();
+                run.Stop();
+                Assert.True(watch.Elapsed.TotalSeconds < 30, "stopped in " + watch.Elapsed);
             }
         }
 

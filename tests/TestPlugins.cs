@@ -77,6 +77,17 @@ namespace DorsaNia.Tests
     }
 
     /// <summary>
+    /// Ignores the stop request: runs until its thread is aborted
+    /// </summary>
+    public class StuckGenerator : BaseGenerator
+    {
+        public override void Run()
+        {
+            Thread.Sleep(Timeout.Infinite);
+        }
+    }
+
+    /// <summary>
     /// Records "start name data" and "end name data" in setting "file", runs "delay" ms, and stops
     /// the sequence on the event whose data is setting "stopOn"
     /// </summary>

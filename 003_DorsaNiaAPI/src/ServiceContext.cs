@@ -3,11 +3,11 @@ namespace DorsaNia.API
     public class ServiceContext
     {
         /// <summary>
-        /// Both floors are in milliseconds; smaller configured values are raised silently, so a
-        /// timeout of 0 becomes 5000.
+        /// The dispatcher frequency floor is in milliseconds, the stop timeout floor in seconds;
+        /// smaller configured values are raised silently, so a timeout of 0 becomes 5.
         /// </summary>
         private const int minDispatcherFrequency = 100;
-        private const int minTimeoutOnStop = 5000;
+        private const int minTimeoutOnStop = 5;
 
         public ServiceContext(string n, int tos, bool eqos, int df, bool uc)
         {
