@@ -230,6 +230,30 @@ namespace DorsaNia.Tests
             }
         }
 
+        [Fact]
+        public void FileToEventGenerator_splits_files_moved_in_at_once_each_with_its_own_values()
+        {
+            using (RunningGenerator run = Start("FileToEventGenerator", "path={dir};fileFilter=*.in;type=DorsaNia.Components.DelimitedFileToEventSplitter, DorsaNia.Components;columnSeparator=,"))
+            {
+                // written in a folder that is not watched, then moved in one after the other at once
+                string staging = Directory.CreateDirectory(Path.Combine(dir, "staging")).FullName;
+                List<string> expected = new List<string>();
+                for (int f = 0; f < 20; f++)
+                {
+                    File.WriteAllText(Path.Combine(staging, f + ".in"), string.Concat(Enumerable.Range(0, 2000).Select(r => f + "," + r + "\n")));
+                    expected.AddRange(Enumerable.Range(0, 2000).Select(r => f + ":" + f + "|" + r));
+                }
+                foreach (string file in Directory.GetFiles(staging))
+                    File.Move(file, Path.Combine(dir, Path.GetFileName(file)));
+
+                List<string> seen = new List<string>();
+                Tuple<GeneratorEvent, long> t;
+                while (run.Events.TryTake(out t, 3000))
+                    seen.Add(Path.GetFileNameWithoutExtension(((RecordEvent)t.Item1).Filename) + ":" + Show(t.Item1));
+                Assert.Equal(expected.OrderBy(e => e), seen.OrderBy(e => e));
+            }
+        }
+
         /// <summary>What FileToEventGenerator does with a new file, without the watcher.</summary>
         string Split(string splitter, string settings, string content)
         {

@@ -90,6 +90,9 @@ namespace DorsaNia.Components {
         /// raised for that file stay raised.
         /// </summary>
         protected void fsw_Created(object sender, FileSystemEventArgs e) {
+            // The watcher may raise Created on several threads at once, and the splitter keeps the
+            // file it splits in its fields: one file is split at a time.
+            lock (this.splitter)
             try {
                 this.context.Logger.Write(LoggerLevel.Information, "FileToEventGenerator " + this.context.Name + " new file detected " + e.FullPath);
                 if (this.splitter.CanReadFile) this.splitter.SetFile(e.FullPath);
