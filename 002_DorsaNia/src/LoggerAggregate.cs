@@ -24,6 +24,17 @@ namespace DorsaNia
             }
         }
 
+        /// <summary>
+        /// Hands one write to every logger, one write at a time
+        /// </summary>
+        private void Each(Action<ILogger> write)
+        {
+            lock (forlock)
+            {
+                foreach (ILogger logger in loggers) { write(logger); }
+            }
+        }
+
         #region ILogger members
 
         /// <summary>
@@ -35,58 +46,37 @@ namespace DorsaNia
 
         public void Write(LoggerLevel level, string message)
         {
-            lock (forlock)
-            {
-                foreach (ILogger logger in loggers) { logger.Write(level, message); }
-            }
+            Each(logger => logger.Write(level, message));
         }
 
         public void Write(LoggerLevel level, string message, int messageId)
         {
-            lock (forlock)
-            {
-                foreach (ILogger logger in loggers) { logger.Write(level, message, messageId); }
-            }
+            Each(logger => logger.Write(level, message, messageId));
         }
 
         public void Write(LoggerLevel level, string message, int messageId, int category)
         {
-            lock (forlock)
-            {
-                foreach (ILogger logger in loggers) { logger.Write(level, message, messageId, category); }
-            }
+            Each(logger => logger.Write(level, message, messageId, category));
         }
 
         public void Write(LoggerLevel level, string message, int messageId, int category, byte[] data)
         {
-            lock (forlock)
-            {
-                foreach (ILogger logger in loggers) { logger.Write(level, message, messageId, category, data); }
-            }
+            Each(logger => logger.Write(level, message, messageId, category, data));
         }
 
         public void Write(LoggerLevel level, string message, Exception ex)
         {
-            lock (forlock)
-            {
-                foreach (ILogger logger in loggers) { logger.Write(level, message, ex); }
-            }
+            Each(logger => logger.Write(level, message, ex));
         }
 
         public void Write(LoggerLevel level, string message, int messageId, Exception ex)
         {
-            lock (forlock)
-            {
-                foreach (ILogger logger in loggers) { logger.Write(level, message, messageId, ex); }
-            }
+            Each(logger => logger.Write(level, message, messageId, ex));
         }
 
         public void Write(LoggerLevel level, string message, int messageId, int category, Exception ex)
         {
-            lock (forlock)
-            {
-                foreach (ILogger logger in loggers) { logger.Write(level, message, messageId, category, ex); }
-            }
+            Each(logger => logger.Write(level, message, messageId, category, ex));
         }
         #endregion
     }
