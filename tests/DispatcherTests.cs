@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using DorsaNia.API;
 using Xunit;
 
@@ -188,6 +190,49 @@ namespace DorsaNia.Tests
 
             string[] starts = Record.Read(RecordFile).Where(l => l.StartsWith("start")).OrderBy(l => l).ToArray();
             Assert.Equal(new[] { "start RA a1", "start RA a2", "start RB b1", "start RB b2" }, starts);
+        }
+
+        [Fact]
+        public void SequentialQueueKeepsItsOrderOfCreationAfterARemoval()
+        {
+            Start("<service name=\"Test\"/>");
+            GlobalQueue<string> queue = new GlobalQueue<string>(queueType.sequentialQueue, true, false, "Test", CoreService.CounterName);
+            foreach (string name in new[] { "a", "b", "c" })
+                queue.Create(name, name);
+            queue.Remove("b");
+            queue.Create("d", "d");
+            queue.Enqueue("x", EventPriority.Normal);
+
+            List<string> stages = new List<string>();
+            string stage;
+            while (queue.Dequeue(out stage) != null)
+                stages.Add(stage);
+            Assert.Equal(new[] { "a", "c", "d" }, stages);
+        }
+
+        [Fact]
+        public void ReceiverRunUnlocksTheNodeItRanThoughAnotherIsRegisteredMeanwhile()
+        {
+            ServiceConfiguration service = TestService.LoadService(TestService.Config("<service name=\"Test\"><groups><group name=\"G\" subscribe=\"X\">"
+                + Receiver("R", RecordFile, 500) + "</group></groups></service>"), "Test");
+            ServiceContext sc = new ServiceContext("Test", 0, false, 0, false);
+            GroupContext gc = new GroupContext(sc, "G", ReceiverSynchronization.Independant, false, new List<string> { "X" });
+            ReceiverPoolEntry entry = new ReceiverPoolEntry("R", service.Groups.Cast<GroupConfiguration>().First().Cast<ReceiverConfiguration>().First(), 1, new LoggerAggregate(), sc, gc);
+            entry.Initialize();
+            ReceiverLauncher launcher = new ReceiverLauncher(entry, new LoggerAggregate());
+            Func<string, LockedQueueNode<ReceiverEvent>> node = data => new LockedQueueNode<ReceiverEvent>(new ReceiverEvent
+            { GeneratorEvent = new TestEvent("Test", "X", EventPriority.Normal, data, RecordFile), EventContext = new EventContext(gc) }) { Locked = true };
+            LockedQueueNode<ReceiverEvent> first = node("e1"), second = node("e2");
+
+            launcher.RegisterNewEvent(first);
+            Thread run = new Thread(() => launcher.RunPoolThreading(null));
+            run.Start();
+            TestService.WaitFor(() => Record.Read(RecordFile).Contains("start R e1"), 10, "the run");
+            launcher.RegisterNewEvent(second);
+            run.Join();
+
+            Assert.False(first.Locked);
+            Assert.True(second.Locked);
         }
 
         [Fact]

@@ -131,8 +131,8 @@ namespace DorsaNia
             string optionvaleur = null;
 
             pos = argument.IndexOf(':');
-            // A trailing ':' with nothing after it, as in "-mode:", counts as a value given but
-            // empty, so no default is applied.
+            // A trailing ':' with nothing after it, as in "-mode:", gives no value: a mandatory
+            // value then takes its default or is refused; an optional one gets no default.
             if (pos != -1 && argument.Length > pos + 1)
                 optionvaleur = argument.Substring(pos + 1);
 
@@ -142,7 +142,7 @@ namespace DorsaNia
 
             if (option.ValueMandatory)
             {
-                if (pos == -1)
+                if (optionvaleur == null)
                 {
                     if (option.ValueDefault != null)
                         optionvaleur = option.ValueDefault;

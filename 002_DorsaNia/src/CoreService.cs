@@ -272,7 +272,7 @@ namespace DorsaNia
             GC.Collect();
             GC.WaitForPendingFinalizers();
 
-            // The loop was the only code waiting on the flag; after this it can no longer be set.
+            // The loop was the only code waiting on the flag; InternalStop ignores it once closed.
             stopServiceFlag.Close();
 
             loggerAggregate.Write(LoggerLevel.Information, "Service " + ServiceName + " stopped", LoggerEvent.ServiceService_Stop);
@@ -371,7 +371,10 @@ namespace DorsaNia
         {
             loggerAggregate.Write(LoggerLevel.Information, "Service " + ServiceName + " stopping", LoggerEvent.ServiceService_Stoppping);
             // Setting the flag wakes the wait in MainCore at once instead of after a full period.
-            stopServiceFlag.Set();
+            // MainCore closes the flag when it ends, whatever ended it: the service has then
+            // stopped already.
+            try { stopServiceFlag.Set(); }
+            catch (ObjectDisposedException) { }
             
             // Under a console there is no service control manager, so the method returns without
             // waiting.

@@ -108,6 +108,9 @@ namespace DorsaNia
             // An unknown name throws KeyNotFoundException before anything is removed.
             var removed = queues[queueName];
             queues.Remove(queueName);
+            // Copied without the freed slot, which a queue created later would otherwise take:
+            // the queues keep the order of creation that sequential queues follow.
+            queues = new Dictionary<string, PriorityLockedQueue<E>>(queues, StringComparer.InvariantCultureIgnoreCase);
             // The queue leaves the dictionary before disposal, so lookups by this name fail from
             // here on.
             removed.Dispose();

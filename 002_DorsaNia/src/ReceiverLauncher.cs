@@ -38,14 +38,20 @@ namespace DorsaNia
         /// </summary>
         public void RunMonoThreading()
         {
+            // The node registered when the run begins: a later registration does not change it.
+            LockedQueueNode<ReceiverEvent> n;
+            lock (forlock)
+            {
+                n = node;
+            }
             if (receiver.Instance != null)
             {
                 try
                 {
                     // On an exception the node stays locked and the error is only logged. A null
                     // receiver Instance also leaves the node locked.
-                    receiver.Instance.Run(node.Element.GeneratorEvent, node.Element.EventContext);
-                    node.Locked = false;
+                    receiver.Instance.Run(n.Element.GeneratorEvent, n.Element.EventContext);
+                    n.Locked = false;
                 }
                 catch (Exception ex)
                 {
@@ -53,7 +59,11 @@ namespace DorsaNia
                 }
             }
             // The event is not held once run: an event that has left its group can be finalized.
-            node = null;
+            lock (forlock)
+            {
+                if (node == n)
+                    node = null;
+            }
         }
 
         /// <summary>
@@ -62,12 +72,18 @@ namespace DorsaNia
         /// </summary>
         public void RunPoolThreading(object stateInfo)
         {
+            // The node registered when the run begins: a later registration does not change it.
+            LockedQueueNode<ReceiverEvent> n;
+            lock (forlock)
+            {
+                n = node;
+            }
             if (receiver.Instance != null)
             {
                 try
                 {
-                    receiver.Instance.Run(node.Element.GeneratorEvent, node.Element.EventContext);
-                    node.Locked = false;
+                    receiver.Instance.Run(n.Element.GeneratorEvent, n.Element.EventContext);
+                    n.Locked = false;
                 }
                 catch (Exception ex)
                 {
@@ -75,7 +91,11 @@ namespace DorsaNia
                 }
             }
             // The event is not held once run: an event that has left its group can be finalized.
-            node = null;
+            lock (forlock)
+            {
+                if (node == n)
+                    node = null;
+            }
         }
     }
 }
