@@ -134,6 +134,15 @@ namespace DorsaNia.Tests
             Assert.IsType(expected, ex);
         }
 
+        // ---------------------------------------------------------------- events
+
+        [Fact]
+        public void GeneratorContext_gives_a_plain_event_the_priority_asked_for()
+        {
+            GeneratorContext ctx = Gen("");
+            Assert.Equal(EventPriority.Highest, ctx.GetNewGeneratorEvent(null, EventPriority.Highest).Priority);
+        }
+
         // ---------------------------------------------------------------- pulses
 
         [Theory]

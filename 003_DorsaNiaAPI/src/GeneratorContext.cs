@@ -71,7 +71,7 @@ namespace DorsaNia.API
         {
             if (type == null)
             {
-                return GetNewGeneratorEvent();
+                return GetNewGeneratorEvent(eventPriority);
             }
 
             GeneratorEvent evtarg = null;
@@ -124,7 +124,7 @@ namespace DorsaNia.API
             }
             catch (Exception ex)
             {
-                logger.Write(LoggerLevel.Error, "Error when creating an event of type " + type.AssemblyQualifiedName, ex);
+                logger.Write(LoggerLevel.Error, "Error when creating an event of type " + (type == null ? "null" : type.AssemblyQualifiedName), ex);
             }
 
             return null;
