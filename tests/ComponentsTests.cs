@@ -178,11 +178,14 @@ namespace DorsaNia.Tests
 
         // ---------------------------------------------------------------- recurrence
 
-        [Fact]
-        public void RecurrenceGenerator_fires_a_RecurrenceEvent_at_each_occurrence()
+        [Theory]
+        [InlineData(0)]
+        [InlineData(10)]
+        public void RecurrenceGenerator_fires_a_RecurrenceEvent_at_each_occurrence_from_now_on(int minutesSinceStart)
         {
             long t0, t1;
-            using (RunningGenerator run = Start("RecurrenceGenerator", "rule=FREQ=SECONDLY;data=D"))
+            string start = DateTime.Now.AddMinutes(-minutesSinceStart).ToString("yyyyMMddTHHmmss");
+            using (RunningGenerator run = Start("RecurrenceGenerator", "rule=FREQ=SECONDLY;data=D;start=" + start))
             {
                 RecurrenceEvent first = (RecurrenceEvent)run.Next(out t0);
                 run.Next(out t1);
@@ -283,6 +286,7 @@ namespace DorsaNia.Tests
         [InlineData("columnSeparator=,;headerLines=2;headerLineWithColumnsName=2", "x\nk,v\n1,2,3\n", "k=1|v=2|3")]
         [InlineData("columnSeparator=,;columnEnclosure=\";escape=\\", "\"a,b\",c,\"d\\\",e\"", "a,b|c|d\",e")]
         [InlineData("columnSeparator=:;escape=\\", "a\\:b:c\\\\d", "a:b|c\\d")]
+        [InlineData("columnSeparator=,;escape=\\", "a,b\\,", "a|b,")]
         public void DelimitedFileToEventSplitter_gives_one_record_per_kept_line(string settings, string content, string expected)
         {
             Assert.Equal(expected, Split("DelimitedFileToEventSplitter", settings, content));
@@ -319,19 +323,36 @@ namespace DorsaNia.Tests
         // ---------------------------------------------------------------- receivers
 
         [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void FileReceiver_writes_a_line_per_event_between_header_and_footer(bool forceOpenCloseOnEvent)
+        [InlineData(true, true)]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        public void FileReceiver_writes_a_line_per_event_between_header_and_footer(bool forceOpenCloseOnEvent, bool appendFile)
         {
             IReceiver r = (IReceiver)Load("FileReceiver");
             ReceiverContext ctx = Rec("filenameFormat={dir}/out-{1}.txt;filenameArguments=GeneratorName;headerFormat=H {1};headerArguments=GeneratorName;" +
-                "lineFormat=L {1} {2};lineArguments=GeneratorName,ReceiverContext.Name;footerFormat=F;forceOpenCloseOnEvent=" + forceOpenCloseOnEvent);
+                "lineFormat=L {1} {2};lineArguments=GeneratorName,ReceiverContext.Name;footerFormat=F;forceOpenCloseOnEvent=" + forceOpenCloseOnEvent + ";appendFile=" + appendFile);
             r.Initialize(ctx);
             foreach (string g in new[] { "g1", "g1", "g2" })
                 r.Run(Gen("", g).GetNewGeneratorEvent(), new EventContext(ctx.GroupContext));
             r.Terminate();
             Assert.Equal(new[] { "H g1", "L g1 rcv", "L g1 rcv", "F" }, File.ReadAllLines(Path.Combine(dir, "out-g1.txt")));
             Assert.Equal(new[] { "H g2", "L g2 rcv", "F" }, File.ReadAllLines(Path.Combine(dir, "out-g2.txt")));
+        }
+
+        [Fact]
+        public void FileReceiver_opening_the_file_per_event_keeps_every_line_of_events_run_at_once()
+        {
+            IReceiver r = (IReceiver)Load("FileReceiver");
+            ReceiverContext ctx = Rec("filenameFormat={dir}/out.txt;headerFormat=H;lineFormat=L;forceOpenCloseOnEvent=true");
+            r.Initialize(ctx);
+            Thread[] threads = Enumerable.Range(0, 4).Select(i => new Thread(() =>
+            {
+                for (int e = 0; e < 100; e++)
+                    r.Run(Gen("").GetNewGeneratorEvent(), new EventContext(ctx.GroupContext));
+            })).ToArray();
+            foreach (Thread t in threads) t.Start();
+            foreach (Thread t in threads) t.Join();
+            Assert.Equal(new[] { "H" }.Concat(Enumerable.Repeat("L", 400)), File.ReadAllLines(Path.Combine(dir, "out.txt")));
         }
 
         [Fact]

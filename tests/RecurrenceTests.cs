@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Threading;
 using DorsaNia.API;
 using DorsaNia.Components;
@@ -95,6 +96,18 @@ namespace DorsaNia.Tests
 
             Assert.Equal(Span("19970902", "19970905"), r.GetAllDates(At("19970902"), At("19991231")));
             Assert.Null(r.GetNextDate(At("19970902"), At("19970905")));
+
+            // Encoded in the Gregorian calendar whatever the culture's calendar
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("th-TH");
+            try
+            {
+                Assert.Equal(r.Until, Rule(r.Encode()).Until);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -241,7 +241,9 @@ namespace DorsaNia.Components {
                     if (this.CheckEscape(line, indexNextColumn)) searchStart = indexNextColumn + 1;
                     else if (this.CheckInsideEnclosure(line, start, indexNextColumn)) searchStart = indexNextColumn + 1;
                     else break;
-                } while (searchStart < line.Length && indexNextColumn != -1);
+                    // A skipped separator that ends the line leaves the search one more turn, which
+                    // finds no separator: the column takes the rest of the line.
+                } while (searchStart <= line.Length && indexNextColumn != -1);
 
                 if (indexNextColumn == -1) columnValue = line.Substring(start);
                 else columnValue = line.Substring(start, (indexNextColumn - start));

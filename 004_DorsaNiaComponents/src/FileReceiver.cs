@@ -57,24 +57,27 @@ internal class FileReceiver : BaseReceiver
 						f.Dispose();
 						f = null;
 				}
+				// With appendFile false, only a change of name truncates the target file, as when
+				// the file is kept open.
+				bool append = File.Exists(filename) && (appendFile || lastFilename == filename);
 				lastFilename = filename;
-			}
 
-			//write data to filename
-			TextWriter file=null;
-			// The header is written only when the file is created or overwritten, never when
-			// appending to an existing file.
-			if(File.Exists(filename) && appendFile)
-				file = new StreamWriter(filename, appendFile);
-			else
-			{
-				file = new StreamWriter(filename, false);
-				file.WriteLine(DorsaNia.API.FormatArguments.Format(headerFormat, headerArguments, eventGenerator, eventContext, this.context));
+				//write data to filename, under the lock: events run in parallel may target the same file
+				TextWriter file=null;
+				// The header is written only when the file is created or overwritten, never when
+				// appending to an existing file.
+				if(append)
+					file = new StreamWriter(filename, true);
+				else
+				{
+					file = new StreamWriter(filename, false);
+					file.WriteLine(DorsaNia.API.FormatArguments.Format(headerFormat, headerArguments, eventGenerator, eventContext, this.context));
+				}
+				file.WriteLine(DorsaNia.API.FormatArguments.Format(lineFormat, lineArguments, eventGenerator, eventContext, this.context));
+				file.Close();
+				file.Dispose();
+				file = null;
 			}
-			file.WriteLine(DorsaNia.API.FormatArguments.Format(lineFormat, lineArguments, eventGenerator, eventContext, this.context));
-			file.Close();
-			file.Dispose();
-			file = null;
 		}
 		else
 		{

@@ -43,10 +43,11 @@ namespace DorsaNia.Components
                     commandLine = FormatArguments.Format(commandLineFormat, commandLineArguments, generatorEvent, eventContext, context);
                 // An empty formatted command line falls back to the single-argument Process.Start,
                 // the same as having no commandLineFormat at all.
+                // The task runs on; only this process's handle to it is released.
                 if (String.IsNullOrEmpty(commandLine))
-                    Process.Start(task);
+                    using (Process.Start(task)) { }
                 else
-                    Process.Start(task, commandLine);
+                    using (Process.Start(task, commandLine)) { }
 
             }
             catch (Exception ex)

@@ -65,12 +65,15 @@ namespace DorsaNia.Components
         ~MSMQEvent()
         {
             // Any transaction still pending when the event is collected is committed, so a message
-            // that was not rolled back at stop is removed from the queue for good.
+            // that was not rolled back at stop is removed from the queue for good. An error thrown
+            // on the finalizer thread would end the process: a commit that fails leaves the
+            // message to come back to the queue.
             if (transaction != null)
             {
                 if (transaction.Status == MessageQueueTransactionStatus.Pending)
                 {
-                    transaction.Commit();
+                    try { transaction.Commit(); }
+                    catch { }
                 }
             }
         }

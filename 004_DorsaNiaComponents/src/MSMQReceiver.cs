@@ -26,10 +26,16 @@ namespace DorsaNia.Components
                 {
                     MessageQueue queue;
                     queue = new MessageQueue(evt.QueueName, QueueAccessMode.Receive);
-                    // Throws if the message is no longer in the queue.
-                    queue.ReceiveById(evt.MessageId);
-                    queue.Close();
-                    queue.Dispose();
+                    // Throws if the message is no longer in the queue; the queue is closed all the same.
+                    try
+                    {
+                        queue.ReceiveById(evt.MessageId);
+                    }
+                    finally
+                    {
+                        queue.Close();
+                        queue.Dispose();
+                    }
                 }
             }
         }

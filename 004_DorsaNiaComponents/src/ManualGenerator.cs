@@ -44,7 +44,10 @@ namespace DorsaNia.Components
             // A handle that already exists means another generator owns this identifier, so
             // startup fails.
             if (!createdNew)
+            {
+                manualEvent.Close();
                 throw new Exception("ManualGenerator " + context.Name + " already exists with identifier " + this.identifier);
+            }
             EventWaitHandleSecurity evtWHSecurity = manualEvent.GetAccessControl();
             // S-1-1-0 is the Everyone SID. Granting it Modify lets other accounts signal the
             // handle.

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace DorsaNia.Components
 {
@@ -6,11 +7,12 @@ namespace DorsaNia.Components
     {
         /// <summary>
         /// Formats without a zone suffix, for example 2024-03-05 14:07:09 becomes
-        /// "20240305T140709". Any DateTimeKind is ignored.
+        /// "20240305T140709", in the Gregorian calendar whatever the culture. Any DateTimeKind is
+        /// ignored.
         /// </summary>
         public static string ToLocaltime(DateTime date)
         {
-            return date.ToString("yyyyMMddTHHmmss");
+            return date.ToString("yyyyMMddTHHmmss", CultureInfo.InvariantCulture);
         }
 
         /// <param name="date">The date to convert</param>
@@ -18,7 +20,7 @@ namespace DorsaNia.Components
         {
             // Converts to UTC first and appends Z, so a local 14:07:09 at UTC+1 becomes
             // "...T130709Z".
-            return date.ToUniversalTime().ToString("yyyyMMddTHHmmssZ");
+            return date.ToUniversalTime().ToString("yyyyMMddTHHmmssZ", CultureInfo.InvariantCulture);
         }
 
         /// <summary>

@@ -68,7 +68,10 @@ namespace DorsaNia.Components {
                         break;
                     }
                 } catch (Exception ex) {
+                    // No event is raised for an occurrence that could not be computed or waited
+                    // for: one already past, whose negative delay WaitStop refuses, is skipped.
                     this.context.Logger.Write(LoggerLevel.Error, "RecurrenceGenerator " + this.context.Name + " error while waiting", ex);
+                    continue;
                 }
 
                 this.context.Logger.Write(LoggerLevel.Information, "RecurrenceGenerator " + this.context.Name + " launch an event");
