@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using RecurrenceCoding;
 using Xunit;
@@ -61,6 +62,33 @@ namespace DorsaNia.Tests
                 Assert.Equal(shipped.Samples.Count, samples.Items.Count);
                 Assert.Equal("DAILY", frequence.SelectedItem.ToString());
                 Assert.Equal("10", count.Text);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void EncodeWithACountThatIsNoNumberSaysSo()
+        {
+            using (FrmRecurrence form = new FrmRecurrence())
+            using (Timer closer = new Timer { Interval = 200 })
+            {
+                form.Show();
+                Application.DoEvents();
+                ((RadioButton)form.Controls.Find("rbRecurrenceCount", true)[0]).Checked = true;
+                ((TextBox)form.Controls.Find("txtRecurrenceCount", true)[0]).Text = "";
+                string shown = null;
+                // The message box is modal: it is read and closed from its own message loop
+                closer.Tick += (s, e) =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Error Encoding");
+                    if (box == null)
+                        return;
+                    shown = box.Text;
+                    box.Close();
+                };
+                closer.Start();
+                ((Button)form.Controls.Find("butEncode", true)[0]).PerformClick();
+                Assert.Equal("Error Encoding", shown);
                 form.Close();
             }
         }

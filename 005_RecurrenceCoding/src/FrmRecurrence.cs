@@ -1087,7 +1087,15 @@ namespace RecurrenceCoding
             if (rbRecurrenceUntil.Checked)
                 rcc.Until = dtRecurrenceUntil.Value;
             else if (rbRecurrenceCount.Checked)
-                rcc.Count = int.Parse(txtRecurrenceCount.Text);
+            {
+                int iCount;
+                if (int.TryParse(txtRecurrenceCount.Text, out iCount) == false)
+                {
+                    MessageBox.Show("Incorrect value in 'After'", "Error Encoding", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
+                rcc.Count = iCount;
+            }
             int iInterval;
             // An empty or non-numeric interval leaves Interval unset on the new rule.
             if (string.IsNullOrEmpty(txtInterval.Text) == false &&
