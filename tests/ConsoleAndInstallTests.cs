@@ -72,7 +72,7 @@ namespace DorsaNia.Tests
         [Fact]
         public void ConsoleWindowStartsAndStopsTheService()
         {
-            using (ServiceRun run = new ServiceRun(File.ReadAllText(TestService.RepositoryFile("002_DorsaNia/App.config")), "Demo", true))
+            using (ServiceRun run = new ServiceRun(File.ReadAllText(TestService.RepositoryFile("DorsaNia/App.config")), "Demo", true))
             {
                 string window = "";
                 TestService.WaitFor(() => (window = XDoTool("search --onlyvisible --name \"DorsaNia - Demo\"")) != "", 90, "the console window");

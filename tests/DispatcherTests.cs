@@ -69,7 +69,7 @@ namespace DorsaNia.Tests
         [Fact]
         public void ShippedDemoServiceRunsAndStops()
         {
-            using (ServiceRun run = new ServiceRun(File.ReadAllText(TestService.RepositoryFile("002_DorsaNia/App.config")), "Demo"))
+            using (ServiceRun run = new ServiceRun(File.ReadAllText(TestService.RepositoryFile("DorsaNia/App.config")), "Demo"))
             {
                 TestService.WaitFor(() => run.Lines("Demo.log").Count(l => l.Contains("PlugReceiver Plug stop an event")) >= 2, 90, "two events run");
                 run.Stop();
@@ -85,7 +85,7 @@ namespace DorsaNia.Tests
         [Fact]
         public void UnknownServiceNameEndsInErrorAndHelp()
         {
-            using (ServiceRun run = new ServiceRun(File.ReadAllText(TestService.RepositoryFile("002_DorsaNia/App.config")), "Nope"))
+            using (ServiceRun run = new ServiceRun(File.ReadAllText(TestService.RepositoryFile("DorsaNia/App.config")), "Nope"))
             {
                 run.WaitForExit();
                 Assert.Contains("CoreService : Error unable to find configuration of service 'Nope'", run.Output);
