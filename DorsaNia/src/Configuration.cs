@@ -28,7 +28,7 @@ namespace DorsaNia
             if (config == null) { return null; }
             var services = config.Services;
             if (services == null) { return null; }
-            return (ServiceConfiguration)services.GetElement(serviceName);
+            return services.GetElement(serviceName);
         }
 
         [ConfigurationProperty("services")]

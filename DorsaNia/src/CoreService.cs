@@ -97,7 +97,7 @@ namespace DorsaNia
                         // null, and the name match ignores case.
                         Type t = Type.GetType(loggerConfiguration.LoggerType, true, true);
                         ILogger logger = (ILogger)Activator.CreateInstance(t);
-                        LoggerContext loggerContext = new LoggerContext(serviceContext, loggerConfiguration.LoggerName, (IInitialization)loggerConfiguration.LoggerSettings);
+                        LoggerContext loggerContext = new LoggerContext(serviceContext, loggerConfiguration.LoggerName, loggerConfiguration.LoggerSettings);
                         logger.Initialize(loggerContext);
                         loggerAggregate.Add(logger);
                     }
@@ -214,10 +214,10 @@ namespace DorsaNia
             //dispatch
             try
             {
-                Boolean b = false;
+                Boolean stopSignaled = false;
                 // The body runs at least once, so one dispatch pass always happens even if stop
                 // was already signaled.
-                while (!b)
+                while (!stopSignaled)
                 {
                     loggerAggregate.Write(LoggerLevel.Debug, "CoreService : Dispatch events");
                     dispatcher.Dispatch();
@@ -232,7 +232,7 @@ namespace DorsaNia
                         if (stopServiceFlag.WaitOne(serviceContext.DispatcherFrequency))
                         {
                             loggerAggregate.Write(LoggerLevel.Debug, "CoreService : Signaled to stop");
-                            b = true;
+                            stopSignaled = true;
                         }
                     }
                     catch (Exception e)
@@ -240,7 +240,7 @@ namespace DorsaNia
                         // A failing wait ends the loop, and the normal shutdown steps below still
                         // run.
                         loggerAggregate.Write(LoggerLevel.Error, "CoreService : Error while waiting for signal to stop ==> Shutdown the service", e);
-                        b = true;
+                        stopSignaled = true;
                     }
                 }
             }
@@ -349,10 +349,10 @@ namespace DorsaNia
                     loggerAggregate.Write(LoggerLevel.Debug, "CoreService : Generator has stop : " + genera.Value.Thread.Name);
 
                 //dispose
-                IDisposable id = genera.Value.Generator as IDisposable;
+                IDisposable disposable = genera.Value.Generator as IDisposable;
                 // Disposal happens only after the thread has ended or been aborted.
-                if (id != null)
-                    id.Dispose();
+                if (disposable != null)
+                    disposable.Dispose();
             }
         }
 

@@ -100,9 +100,9 @@ namespace DorsaNia
             // worker limit and keeps the current completion-port maximum.
             if (maxThreadsReceivers != 0)
             {
-                int wtmin,wtmax;
-                ThreadPool.GetMaxThreads(out wtmin, out wtmax);
-                if (!ThreadPool.SetMaxThreads(maxThreadsReceivers, wtmax))
+                int maxWorkerThreads, maxCompletionPortThreads;
+                ThreadPool.GetMaxThreads(out maxWorkerThreads, out maxCompletionPortThreads);
+                if (!ThreadPool.SetMaxThreads(maxThreadsReceivers, maxCompletionPortThreads))
                 {
                     logger.Write(LoggerLevel.Warning, "SetMaxThreads unsuccessful to set " + maxThreadsReceivers.ToString() + " threads");
                 }
@@ -169,14 +169,14 @@ namespace DorsaNia
             }
 
             // domaine groupe
-            foreach (var groupew in groups)
+            foreach (var group in groups)
             {
-                foreach (string sgen in groupew.Value.GroupContext.GeneratorSubscriber)
+                foreach (string sgen in group.Value.GroupContext.GeneratorSubscriber)
                 {
                     if (generators.ContainsKey(sgen))
-                        generators[sgen].GroupSubscribers.Add(groupew.Key);
+                        generators[sgen].GroupSubscribers.Add(group.Key);
                     else
-                        logger.Write(LoggerLevel.Warning, "Generator '" + sgen + "' in attribute 'subscribe' for group '" + groupew.Value.Name + "' not found in generator list. It will be ignore.");
+                        logger.Write(LoggerLevel.Warning, "Generator '" + sgen + "' in attribute 'subscribe' for group '" + group.Value.Name + "' not found in generator list. It will be ignore.");
                 }
             }
 
@@ -409,12 +409,11 @@ namespace DorsaNia
         /// </summary>
         public void DumpPoolTread()
         {
-            int wtmin, wtmax, iomin, iomax;
-            ThreadPool.GetMaxThreads(out wtmax, out iomax);
-            // GetAvailableThreads returns worker threads first, so iomin holds available worker
-            // threads. The log shows available/maximum worker threads.
-            ThreadPool.GetAvailableThreads(out iomin, out wtmin);
-            logger.Write(LoggerLevel.Information, "Dispatcher PoolThreading " + (iomin).ToString() + "/" + wtmax.ToString());
+            int availableWorkerThreads, maxWorkerThreads, availableCompletionPortThreads, maxCompletionPortThreads;
+            ThreadPool.GetMaxThreads(out maxWorkerThreads, out maxCompletionPortThreads);
+            // The log shows available/maximum worker threads.
+            ThreadPool.GetAvailableThreads(out availableWorkerThreads, out availableCompletionPortThreads);
+            logger.Write(LoggerLevel.Information, "Dispatcher PoolThreading " + availableWorkerThreads.ToString() + "/" + maxWorkerThreads.ToString());
         }
         #endregion
         #region private
@@ -486,15 +485,15 @@ namespace DorsaNia
 
                     // group context
                     GroupContext groupcontext = new DorsaNia.API.GroupContext(serviceContext,group.GroupName,group.SynchronizeReceiver,group.IgnorePriority,sublist);
-                    Garbage gg = new Garbage(logger,serviceContext.Name,CoreService.CounterName,group.GroupName);
+                    Garbage garbage = new Garbage(logger,serviceContext.Name,CoreService.CounterName,group.GroupName);
                     // Independant uses independent queues on one thread. ReceiversLine is
                     // sequential on one thread. GeneratorLine is sequential on the thread pool.
                     if (group.SynchronizeReceiver == ReceiverSynchronization.Independant) // Independant receiver, mono thread
-                        mygroup.ReceiverEvents = new ReceiverGlobalQueue(queueType.independantQueue, groupcontext.IgnorePriority, false, serviceContext.Name, CoreService.CounterName,false,gg);
+                        mygroup.ReceiverEvents = new ReceiverGlobalQueue(queueType.independantQueue, groupcontext.IgnorePriority, false, serviceContext.Name, CoreService.CounterName,false,garbage);
                     else if (group.SynchronizeReceiver == ReceiverSynchronization.ReceiversLine) // Sequential Receivers, monothread
-                        mygroup.ReceiverEvents = new ReceiverGlobalQueue(queueType.sequentialQueue, groupcontext.IgnorePriority, true, serviceContext.Name, CoreService.CounterName, false, gg);
+                        mygroup.ReceiverEvents = new ReceiverGlobalQueue(queueType.sequentialQueue, groupcontext.IgnorePriority, true, serviceContext.Name, CoreService.CounterName, false, garbage);
                     else if (group.SynchronizeReceiver == ReceiverSynchronization.GeneratorLine) // Sequential Generators, using thread pool 
-                        mygroup.ReceiverEvents = new ReceiverGlobalQueue(queueType.sequentialQueue, groupcontext.IgnorePriority, true, serviceContext.Name, CoreService.CounterName, true, gg);
+                        mygroup.ReceiverEvents = new ReceiverGlobalQueue(queueType.sequentialQueue, groupcontext.IgnorePriority, true, serviceContext.Name, CoreService.CounterName, true, garbage);
                     else // unknown type
                         throw new Exception("Error : unknown synchronizeReceiver option value : " + group.SynchronizeReceiver.ToString());
 
@@ -602,24 +601,24 @@ namespace DorsaNia
         /// </summary>
         private void WaitEmptyTreadPool()
         {
-            int wtmin, wtmax, wcurmin;
-            ThreadPool.GetMaxThreads(out wtmax, out wtmin);
+            int maxWorkerThreads, maxCompletionPortThreads, availableWorkerThreads;
+            ThreadPool.GetMaxThreads(out maxWorkerThreads, out maxCompletionPortThreads);
             
             do
             { // wait one ? second
                 Thread.Sleep(250);
 
-                int ncurmin;
-                ThreadPool.GetAvailableThreads(out wcurmin, out ncurmin);
+                int availableCompletionPortThreads;
+                ThreadPool.GetAvailableThreads(out availableWorkerThreads, out availableCompletionPortThreads);
 
                 DumpPoolTread();
 
                 // Outside console mode the service control manager's stop request holds one pool
                 // thread, so the count is raised by one. mono-service calls OnStop outside the pool.
                 if (!serviceContext.UnderConsole && Type.GetType("Mono.Runtime") == null)
-                    wcurmin++;
+                    availableWorkerThreads++;
             }
-            while (wcurmin != wtmax);
+            while (availableWorkerThreads != maxWorkerThreads);
         }
 
         private void Generator_NewEvent(object sender, GeneratorEvent e)

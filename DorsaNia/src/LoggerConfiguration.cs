@@ -44,7 +44,7 @@ namespace DorsaNia
             }
             set
             {
-                base["settings"] = (SettingsConfiguration)value;
+                base["settings"] = value;
             }
         }
     }

@@ -17,12 +17,12 @@ namespace DorsaNia
         /// Constructor
         /// </summary>
         /// <param name="poolthreading">every receiver runs on the thread pool</param>
-        /// <param name="gg">the garbage of the group</param>
-        public ReceiverGlobalQueue(queueType queuetype, bool ignorepriority, bool lockondequeue, string performancecategory, string countername, bool poolthreading, Garbage gg)
+        /// <param name="garbage">the garbage of the group</param>
+        public ReceiverGlobalQueue(queueType queuetype, bool ignorepriority, bool lockondequeue, string performancecategory, string countername, bool poolthreading, Garbage garbage)
             : base(queuetype, ignorepriority, lockondequeue, performancecategory, countername)
         {
             poolThreading = poolthreading;
-            garbage = gg;
+            this.garbage = garbage;
         }
 
         /// <summary>
