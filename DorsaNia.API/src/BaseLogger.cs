@@ -123,9 +123,7 @@ namespace DorsaNia.API
                 return "";
             }
 
-            string message = "\n\nException error : " + ex.ToString() + DumpRecursiveException(ex.InnerException);
-
-            return message;
+            return "\n\nException error : " + ex.ToString() + DumpRecursiveException(ex.InnerException);
         }
 
         /// <summary>

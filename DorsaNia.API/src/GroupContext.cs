@@ -42,9 +42,7 @@ namespace DorsaNia.API
         {
             get 
             {
-                System.Collections.ObjectModel.ReadOnlyCollection<string> rc =
-                    new System.Collections.ObjectModel.ReadOnlyCollection<string>(generatorSubscriber);
-                return rc;
+                return new System.Collections.ObjectModel.ReadOnlyCollection<string>(generatorSubscriber);
             }
         }
 
