@@ -55,8 +55,7 @@ namespace DorsaNia.Components
             Int32 interval;
             double calculateValue;
             double sumValue = 0;
-            Int32 quotient;
-            Int32 mod = 0;
+            Int32 quietDelay = 0;
             // Integer milliseconds per interval; for example, 60 s over 60 intervals gives 1000.
             Int32 defaultInterval = (1000 * this.globalPeriod) / this.numberOfInterval;
 
@@ -79,16 +78,16 @@ namespace DorsaNia.Components
                 {
                     // Intervals with no pulse are accumulated and later emitted as one long delay
                     // before the next pulse.
-                    mod = mod + defaultInterval;
+                    quietDelay = quietDelay + defaultInterval;
                 }
                 else
                 {
-                    if (mod != 0)
+                    if (quietDelay != 0)
                     {
-                        this.logger.Write(LoggerLevel.Information, "ExponentialCalculator : interval between pulse is " + mod.ToString() + "ms and produce 1 pulse in " + mod.ToString() + "ms");
-                        this.arrayDelay.Add(mod);
+                        this.logger.Write(LoggerLevel.Information, "ExponentialCalculator : interval between pulse is " + quietDelay.ToString() + "ms and produce 1 pulse in " + quietDelay.ToString() + "ms");
+                        this.arrayDelay.Add(quietDelay);
                     }
-                    mod = 0;
+                    quietDelay = 0;
                     interval = defaultInterval / value;
                     
                     this.logger.Write(LoggerLevel.Information, "ExponentialCalculator : interval between pulse is " + interval.ToString() + "ms and produce " + value.ToString() + " pulse in " + defaultInterval.ToString() + "ms");
@@ -102,10 +101,10 @@ namespace DorsaNia.Components
                     this.arrayDelay.Add((interval + defaultInterval) - (interval * value));
                 }
             }
-            if (mod != 0)
+            if (quietDelay != 0)
             {
-                this.logger.Write(LoggerLevel.Information, "ExponentialCalculator : interval between pulse is " + mod.ToString() + "ms and produce 1 pulse in " + mod.ToString() + "ms");
-                this.arrayDelay.Add(mod);
+                this.logger.Write(LoggerLevel.Information, "ExponentialCalculator : interval between pulse is " + quietDelay.ToString() + "ms and produce 1 pulse in " + quietDelay.ToString() + "ms");
+                this.arrayDelay.Add(quietDelay);
             }
         }
 

@@ -38,7 +38,7 @@ internal class FileReceiver : BaseReceiver
 			forceOpenCloseOnEvent=false;
 		context.Logger.Write(LoggerLevel.Information, "FileReceiver " + context.Name + " initialized");
 	}
-	public override void Run(GeneratorEvent eventGenerator, EventContext eventContext)
+	public override void Run(GeneratorEvent generatorEvent, EventContext eventContext)
 	{
 		// In this mode the file is reopened for every event, so no handle is held between events.
 		if(forceOpenCloseOnEvent)
@@ -46,13 +46,13 @@ internal class FileReceiver : BaseReceiver
 			string filename;
 			lock(forlock)
 			{
-				filename = FormatArguments.Format(filenameFormat, filenameArguments, eventGenerator, eventContext, this.context);
+				filename = FormatArguments.Format(filenameFormat, filenameArguments, generatorEvent, eventContext, this.context);
 
 				//test if filename has changed
 				if(lastFilename != filename && File.Exists(lastFilename))
 				{
 						TextWriter f = new StreamWriter(lastFilename, true);
-						f.WriteLine(FormatArguments.Format(footerFormat, footerArguments, eventGenerator, eventContext, this.context));
+						f.WriteLine(FormatArguments.Format(footerFormat, footerArguments, generatorEvent, eventContext, this.context));
 						f.Close();
 						f.Dispose();
 						f = null;
@@ -71,9 +71,9 @@ internal class FileReceiver : BaseReceiver
 				else
 				{
 					file = new StreamWriter(filename, false);
-					file.WriteLine(DorsaNia.API.FormatArguments.Format(headerFormat, headerArguments, eventGenerator, eventContext, this.context));
+					file.WriteLine(DorsaNia.API.FormatArguments.Format(headerFormat, headerArguments, generatorEvent, eventContext, this.context));
 				}
-				file.WriteLine(DorsaNia.API.FormatArguments.Format(lineFormat, lineArguments, eventGenerator, eventContext, this.context));
+				file.WriteLine(DorsaNia.API.FormatArguments.Format(lineFormat, lineArguments, generatorEvent, eventContext, this.context));
 				file.Close();
 				file.Dispose();
 				file = null;
@@ -85,12 +85,12 @@ internal class FileReceiver : BaseReceiver
 			// shared across events.
 			lock(forlock)
 			{
-				string filename = FormatArguments.Format(filenameFormat, filenameArguments, eventGenerator, eventContext, this.context);
+				string filename = FormatArguments.Format(filenameFormat, filenameArguments, generatorEvent, eventContext, this.context);
 
 				//test if filename has changed
 				if(lastFilename != filename && file != null)
 				{
-						file.WriteLine(DorsaNia.API.FormatArguments.Format(footerFormat, footerArguments, eventGenerator, eventContext, this.context));
+						file.WriteLine(DorsaNia.API.FormatArguments.Format(footerFormat, footerArguments, generatorEvent, eventContext, this.context));
 						file.Close();
 						file.Dispose();
 						file = null;
@@ -109,12 +109,12 @@ internal class FileReceiver : BaseReceiver
 					else
 					{
 						file = new StreamWriter(filename, false);
-						file.WriteLine(DorsaNia.API.FormatArguments.Format(headerFormat, headerArguments, eventGenerator, eventContext, this.context));
+						file.WriteLine(DorsaNia.API.FormatArguments.Format(headerFormat, headerArguments, generatorEvent, eventContext, this.context));
 					}
 				}
 
 				//write data to filename
-				file.WriteLine(DorsaNia.API.FormatArguments.Format(lineFormat, lineArguments, eventGenerator, eventContext, this.context));
+				file.WriteLine(DorsaNia.API.FormatArguments.Format(lineFormat, lineArguments, generatorEvent, eventContext, this.context));
 			}
 		}
 	}

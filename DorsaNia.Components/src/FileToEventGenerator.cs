@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 
 using DorsaNia.API;
 
@@ -67,8 +68,8 @@ namespace DorsaNia.Components {
             
             
             try {
-                // -1 waits with no timeout, until a stop is requested.
-                this.WaitStop(-1);
+                // Waits with no timeout, until a stop is requested.
+                this.WaitStop(Timeout.Infinite);
             }
             catch (Exception e) {
                 this.context.Logger.Write(LoggerLevel.Error, "FileToEventGenerator " + this.context.Name + " error while waiting", e);

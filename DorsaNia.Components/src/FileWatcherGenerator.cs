@@ -66,9 +66,9 @@ namespace DorsaNia.Components
                 fsw.IncludeSubdirectories = includeSubdirectories;
 
             text = context.Initialization.GetAttribute("internalBufferSize");
-            int intervalBufferSize;
-            if (Int32.TryParse(text, out intervalBufferSize) == true)
-                fsw.InternalBufferSize = intervalBufferSize;
+            int internalBufferSize;
+            if (Int32.TryParse(text, out internalBufferSize) == true)
+                fsw.InternalBufferSize = internalBufferSize;
 
             // Handlers are attached only for the requested change types. Error is always attached,
             // so buffer overflows still surface.

@@ -127,13 +127,13 @@ namespace DorsaNia.Components {
 
         #region Méthode d'interface IEnumerable<int>
         public IEnumerator<int> GetEnumerator() {
-            return (IEnumerator<int>)list.GetEnumerator();
+            return list.GetEnumerator();
         }
         #endregion
 
         #region Méthode d'interface IEnumerable
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
-            return (System.Collections.IEnumerator)list.GetEnumerator();
+            return list.GetEnumerator();
         }
         #endregion
     }

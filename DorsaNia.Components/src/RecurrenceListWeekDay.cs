@@ -72,7 +72,7 @@ namespace DorsaNia.Components
         {
             get
             {
-                string MultiValueList = "";
+                string ret = "";
 
                 if (list.Count > 0)
                 {
@@ -80,10 +80,10 @@ namespace DorsaNia.Components
                     for (int j = 1; j < list.Count; j++)
                         text.Append("," + list[j].ToString());
 
-                    MultiValueList = text.ToString();
+                    ret = text.ToString();
                 }
 
-                return MultiValueList;
+                return ret;
             }
         }
 
